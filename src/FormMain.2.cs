@@ -5,7 +5,6 @@ using System.IO;
 using System.Security.Permissions;
 using System.Threading;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
 using Nova.Control.Assist;
 using Nova.Pluto.PlutoManager.Common;
 using Nova.Pluto.PlutoManager.Control;

@@ -29,41 +29,6 @@ namespace PlutoManager
 {
     public partial class FormMain : ModifyFontOffice2007Form
     {
-        UC_ClientListView ClientListView_UC = null;
-        UC_SimpleClientInfo SimpleClientInfo_UC = null;
-        UC_ServerInfoError ServerInfoError_UC = null;
-
-        AuthorizeInfo _curAuthorizeInfo = null;
-        AuthorizeInfo _tempAuthorizeInfo = null;
-
-        //为了解决某些情况下"启动后=>改变服务端IP=>停止=>启动IP未更改的问题
-        bool _isInitServer = false;
-
-        Frm_ClientManager _clientManager = null; //终端管理界面
-        Frm_MakePlayList _playListFrm = null; //编辑节目单界面
-        Frm_PlayListPublish _publishFrm = null; //节目单下发界面
-        Frm_PlayManagement _playManagement = null; //播控管理界面
-        Frm_OnlineUpgrade _upgradeClient = null; //产品升级界面
-        Frm_SyncCorrectTime _correctTimeFrm = null; //同步校时界面
-        Frm_FontManagement _fontManagementFrm = null; //字库管理界面
-        Frm_LangManagement _langManagementFrm = null; //多语言管理界面
-        Frm_ClientControl _clientControlFrm = null; //终端控制界面
-        Frm_MakeSignPlayList _signPlayListFrm = null;//编辑Sign节目单界面
-
-        CycleCorrectTime _cycleCorrectTime = null; //独立的定时校时，用于经常不开启的计算机
-
-        Dictionary<string, ClientStatusInfo> _clientStatusDic = new Dictionary<string, ClientStatusInfo>(); //保存的客户端状态信息
-
-        //当前列表配置文件信息
-        PlutoManagerConfigInfo _curConfigInfo = new PlutoManagerConfigInfo();
-
-        //主配置文件路径
-        string _configFilePath = "";
-
-        public static Hashtable LangHashTable = null; //多语言HashTable
-
-        public static Font CurFont = null; //字体
-
         /// <summary>
         /// Sets the shared default palette of the colour picker; it is static, so every ColorButton
         /// panel in the process uses it.

@@ -10,7 +10,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 
 using ColorButton;
-using DevComponents.DotNetBar;
 
 using Nova.Assistant;
 using Nova.Control.Clock;
@@ -226,7 +225,7 @@ namespace PlutoManager
 
                 if (_remoteManager != null)
                 {
-                    _remoteManager.RestartPlutoClientSoftwareEvent -= new OperateResultEventHandler(RestartPlutoClientSystemEvent);
+                    _remoteManager.RestartPlutoSystemEvent -= new OperateResultEventHandler(RestartPlutoClientSystemEvent);
                     _remoteManager.SetSystemIPConfingEvent -= new OperateResultEventHandler(SetSystemIPConfingEvent);
                     _remoteManager.GetSystemIPConfigEvent -= new GetSystemIPConfigInfoEventHandler(GetSystemIPConfigEvent);
                 }

@@ -87,7 +87,7 @@ namespace PlutoManager
             {
                 // Only program start goes on to start clock correction and bind the server to the
                 // current local IPs; any other reason stops after conversion.
-                case ConvertOldFileReason.ProgramInitial:
+                case ConvertOldFileReason.InitAllInfo:
                     InitCycleCorrectTime();
                     List<ServerParameter> ipParaList = IPHelper.GetIPParameterList();
 
@@ -114,7 +114,7 @@ namespace PlutoManager
                     DataSet xmlData = new DataSet();
                     xmlData.ReadXml(PRODUCT_INFOFILE);
                     this._windowsName = (string)xmlData.Tables["CopyRightInfo"].Rows[0].ItemArray[0];
-                    this.FormTitle = this._windowsName;
+                    FormTitle = this._windowsName;
 
                     string version = Application.ProductVersion;
                     //右边是版本
@@ -273,7 +273,7 @@ namespace PlutoManager
             if (this._curConfigInfo != null)
             {
                 LanguageFile.LanguageTypeFolder = this._curConfigInfo.LangTypeKey;   //初始化程序语言类型
-                this.LanFileName = LanguageFile.PlutoManagerLangFile;
+                LanFileName = LanguageFile.PlutoManagerLangFile;
             }
             
             // _curConfigInfo is dereferenced without the null check made just above, so a config
@@ -296,10 +296,10 @@ namespace PlutoManager
             //-------------------程序只允许启动一次
             if (this.GetCurrentProcessCount() > 1)
             {
-                MultiLanguageUtils.ReadLanguageResource(this.LanFileName, "PlutoManager_Info", ref this.LangHashTable);
-                CustomMessageBox.LangFileName = this.LanFileName;
+                MultiLanguageUtils.ReadLanguageResource(LanFileName, "PlutoManager_Info", ref LangHashTable);
+                CustomMessageBox.LangFileName = LanFileName;
 
-                string gg = UpdateLanguageInfo.GetLangControlText(this.LangHashTable, "PlutoManagerIsStarted", "PlutoManager已经启动!");
+                string gg = UpdateLanguageInfo.GetLangControlText(LangHashTable, "PlutoManagerIsStarted", "PlutoManager已经启动!");
                 CustomMessageBox.ShowTopMostCustomMessageBox(this, gg, "", MessageBoxButtons.OK, MessageBoxIconType.Information);
                 this.Close();
                 return;
@@ -316,11 +316,11 @@ namespace PlutoManager
                 {
                     curInitailPic = Image.FromStream(fsIn);
                 }
-                if (this.LangHashTable == null)
+                if (LangHashTable == null)
                 {
-                    MultiLanguageUtils.ReadLanguageResource(this.LanFileName, "PlutoManager_Info", ref this.LangHashTable);
+                    MultiLanguageUtils.ReadLanguageResource(LanFileName, "PlutoManager_Info", ref LangHashTable);
                 }
-                string infotext = UpdateLanguageInfo.GetLangControlText(this.LangHashTable
+                string infotext = UpdateLanguageInfo.GetLangControlText(LangHashTable
                                                                       , "IsInitInfo"
                                                                       , "正在加载信息......");
                 frm = new FrmInitial();
@@ -341,7 +341,7 @@ namespace PlutoManager
             this.UpdateLanguageItem();
 
             //初始化主窗口的标题
-            this.Text = this.FormTitle;
+            this.Text = FormTitle;
 
             //初始化各个侦听事件
             this._plutoSystemManager = new PlutoSystemManager();
@@ -392,18 +392,18 @@ namespace PlutoManager
 
             // The maximum picture size allowed by the editors and publishing follows this form's
             // ScreenMaxSize.
-            UC_PlayProgram.MAX_PICTURE_WIDTH = this.ScreenMaxSize.Width;
-            UC_PlayProgram.MAX_PICTURE_HEIGHT = this.ScreenMaxSize.Height;
+            UC_PlayProgram.MAX_PICTURE_WIDTH = ScreenMaxSize.Width;
+            UC_PlayProgram.MAX_PICTURE_HEIGHT = ScreenMaxSize.Height;
 
-            UC_PlayList.MAX_PICTURE_WIDTH = this.ScreenMaxSize.Width;
-            UC_PlayList.MAX_PICTURE_HEIGHT = this.ScreenMaxSize.Height;
+            UC_PlayList.MAX_PICTURE_WIDTH = ScreenMaxSize.Width;
+            UC_PlayList.MAX_PICTURE_HEIGHT = ScreenMaxSize.Height;
             UC_PlayList.IsDefaultTransparentBackClr = true;
 
-            Frm_PlayListPublish.MAX_PICTURE_WIDTH = this.ScreenMaxSize.Width;
-            Frm_PlayListPublish.MAX_PICTURE_HEIGHT = this.ScreenMaxSize.Height;
+            Frm_PlayListPublish.MAX_PICTURE_WIDTH = ScreenMaxSize.Width;
+            Frm_PlayListPublish.MAX_PICTURE_HEIGHT = ScreenMaxSize.Height;
 
-            Frm_MakePlayList.ScreenMaxSize = this.ScreenMaxSize;
-            Frm_MakeSignPlayList.ScreenMaxSize = this.ScreenMaxSize;
+            Frm_MakePlayList.ScreenMaxSize = ScreenMaxSize;
+            Frm_MakeSignPlayList.ScreenMaxSize = ScreenMaxSize;
 
             //特殊颜色序列化处理
             SerializebleColor.SepecialSerialize = new PlutoSerializeColor();
@@ -446,7 +446,7 @@ namespace PlutoManager
             {
                 Frm_EditModeConfig modeConfig = new Frm_EditModeConfig(this._curConfigInfo.CurPlayEditModeInfo, this._curConfigInfo.CurPlayEditModeInfo.IsNoticeChooseMode);
                 modeConfig.UpdateLanguage(LanguageFile.PlutoManagerConfigLangFile);
-                modeConfig.UpdateFont(this.CurFont);
+                modeConfig.UpdateFont(CurFont);
                 modeConfig.TopMost = true;
                 if (modeConfig.ShowDialog(this) == DialogResult.OK)
                 {
@@ -473,7 +473,7 @@ namespace PlutoManager
             // confirmed, so a second close pass run from CloseProgram skips it.
             if (this._frmIsLoaded && !this._isClosePM)
             {
-                dialogInfo = UpdateLanguageInfo.GetLangControlText(this.LangHashTable
+                dialogInfo = UpdateLanguageInfo.GetLangControlText(LangHashTable
                                                                  , "AreYouSureToClosePM"
                                                                  , "确认要关闭PlutoManager?");
                 if (CustomMessageBox.ShowTopMostCustomMessageBox(this, dialogInfo, "", MessageBoxButtons.YesNo, MessageBoxIconType.Question)
@@ -501,7 +501,7 @@ namespace PlutoManager
             {
                 e.Cancel = true;
 
-                dialogInfo = UpdateLanguageInfo.GetLangControlText(this.LangHashTable
+                dialogInfo = UpdateLanguageInfo.GetLangControlText(LangHashTable
                                                                  , "IsSaveClientInfo"
                                                                  , "正在保存信息,请等待...");
                 NoticePercentProcess.ProcessFormEnable(this, true, dialogInfo);
@@ -899,19 +899,19 @@ namespace PlutoManager
         private void ToolStripMenuItem_About_Click_1(object sender, EventArgs e)
         {
             Hashtable tempLangTable = null;
-            MultiLanguageUtils.ReadLanguageResource(this.LanFileName, "AboutBox", ref tempLangTable);
+            MultiLanguageUtils.ReadLanguageResource(LanFileName, "AboutBox", ref tempLangTable);
 
             AboutDialog aDialog = new AboutDialog();
             aDialog.ProductName = this._softwareName;
             aDialog.CompanyName = this._productCompany;
             aDialog.CompanyURLAddress = this._companyURLAddress;
             aDialog.CopyRight = this._productCopyRight;
-            aDialog.AboutPicturePath = this.AboutImage_Path;
+            aDialog.AboutPicturePath = AboutImage_Path;
 
             string text = UpdateLanguageInfo.GetLangControlText(tempLangTable
                                                               , "About"
                                                               , "关于");
-            aDialog.FormTextTitle = text + " " + this.FormTitle;
+            aDialog.FormTextTitle = text + " " + FormTitle;
 
             text = UpdateLanguageInfo.GetLangControlText(tempLangTable
                                                        , "okButton"
@@ -933,7 +933,7 @@ namespace PlutoManager
         {
             Frm_SWCompatibility frm1 = new Frm_SWCompatibility(ViewCompatibilityType.ViewCompatibilityInfo, this._softCompatibilityInfo);
             frm1.UpdateLanguage(LanguageFile.CommunicationInfoLangFile);
-            frm1.UpdateFont(this.CurFont);
+            frm1.UpdateFont(CurFont);
             frm1.ShowDialog();
         }
 
@@ -952,7 +952,7 @@ namespace PlutoManager
             this._softwareUpdateFrm = new Frm_ProgramUpdate(serverAddress, productCatalogCode, this._windowsName, null, true);
             this._softwareUpdateFrm.StartPosition = FormStartPosition.CenterScreen;
             this._softwareUpdateFrm.UpdateLanguage(LanguageFile.PlutoManagerLangFile);
-            this._softwareUpdateFrm.UpdateFont(this.CurFont);
+            this._softwareUpdateFrm.UpdateFont(CurFont);
             this._softwareUpdateFrm.ShowDialog();
             // The update dialog is disposed and the field cleared at once, so _softwareUpdateFrm
             // is non-null only while the dialog is open.
@@ -973,7 +973,7 @@ namespace PlutoManager
             // after OK, so an IP change while the dialog is open is not seen.
             Frm_ConfigServerInfo frm = new Frm_ConfigServerInfo(ipParaList, this._curConfigInfo.ServerIP, this._curConfigInfo.CmdPort, this._curConfigInfo.FilePort);
             frm.UpdateLanguage(LanguageFile.PlutoManagerConfigLangFile);
-            frm.UpdateFont(this.CurFont);
+            frm.UpdateFont(CurFont);
             if (frm.ShowDialog(this) == DialogResult.OK)
             {
                 this._curConfigInfo.FilePort = frm.CurFilePort;

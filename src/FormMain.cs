@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 
-using DevComponents.DotNetBar;
 using Nova.Control.Assist;
 using Nova.Diagnostics;
 using Nova.Pluto.AVDataProcessServce;
@@ -22,7 +20,6 @@ using Nova.Updater;
 using Nova.Updater.UI;
 using Nova.Windows.Forms;
 using Nova.Xml;
-using PlutoManager.Control;
 using PlutoManager.Properties;
 
 namespace PlutoManager
@@ -82,11 +79,6 @@ namespace PlutoManager
         #endregion
 
         #region 组件
-        /// <summary>
-        /// Holds the designer-created components that Dispose releases. Controls declared below but
-        /// not added to this container are disposed through the form's control tree instead.
-        /// </summary>
-        private IContainer components;
         /// <summary>
         /// The list view, the simple info panel and the server error panel are user controls hosted
         /// on the form. They are disposed with the form's control tree, not through the components
@@ -320,12 +312,12 @@ namespace PlutoManager
         /// <summary>
         /// 客户端信息集合
         /// </summary>
-        private Dictionary<string, ClientStatusInfo> _clientStatusDic;
+        private Dictionary<string, ClientStatusInfo> _clientStatusDic = new Dictionary<string, ClientStatusInfo>();
 
         /// <summary>
         /// 当前Config设置
         /// </summary>
-        private PlutoManagerConfigInfo _curConfigInfo;
+        private PlutoManagerConfigInfo _curConfigInfo = new PlutoManagerConfigInfo();
 
         /// <summary>
         /// 当前添加设备的模式
