@@ -9,9 +9,7 @@ using System.Net.NetworkInformation;
 using System.Xml.Serialization;
 
 using Nova.Pluto.PlutoManager.Common;
-using Nova.Pluto.PlutoManager.Enum;
 using Nova.Pluto.PlutoManager.UI;
-using Nova.Pluto.PlutoManager.UI.ClientControl;
 
 using Nova.Pluto.PlutoManager.Control;
 
@@ -21,7 +19,6 @@ using Nova.Windows.Forms;
 
 using Nova.Pluto.Key;
 
-using Nova.Updater;
 
 using ColorButton;
 

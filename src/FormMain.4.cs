@@ -4,17 +4,10 @@ using System.Net.NetworkInformation;
 using System.Security.Permissions;
 using System.Threading;
 using System.Windows.Forms;
-using Nova.Assistant;
-using Nova.Control;
-using Nova.Drawing;
 using Nova.Pluto.PlutoManager.Channel;
 using Nova.Pluto.PlutoManager.Common;
 using Nova.Pluto.PlutoManager.Control;
-using Nova.Pluto.PlutoManager.Enum;
 using Nova.Pluto.PlutoManager.UI;
-using Nova.Pluto.SDK.PlutoInterface;
-using Nova.Pluto.SDK.PlutoInterface.EventArgsClass;
-using Nova.Reflection;
 using Nova.Windows.Forms;
 using Nova.Xml.Serialization;
 using Timer = System.Windows.Forms.Timer;
@@ -849,7 +842,7 @@ namespace PlutoManager
         {
             //生成发布命令
             DealWithExportPlayFileDelegate dealExportPlayFileDgt = DealWithExportPlayFile;
-            dealExportPlayFileDgt.BeginInvoke(_signPlayListFrm, e.FileName, null, null);
+            dealExportPlayFileDgt.BeginInvoke(_playListFrm, e.FileName, null, null);
         }
         #endregion 清单编辑
     }

@@ -5,14 +5,12 @@ using System.Reflection;
 using System.Diagnostics;
 using System.Collections.Generic;
 using Nova.Pluto.SDK;
-using Nova.Xml.Serialization;
 using Nova.Windows.Forms;
 using Nova.Diagnostics;
 using Nova.Pluto.PlutoManager.Common;
 using Nova.Pluto.PlutoManager.Control;
 using Nova.Pluto.PlutoManager.UI;
 using Nova.Pluto.PlutoManager;
-using Nova.Pluto.PlutoManager.Enum;
 using System.Net.NetworkInformation;
 namespace PlutoManager
 {

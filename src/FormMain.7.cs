@@ -11,35 +11,18 @@ using System.Windows.Forms;
 
 using ColorButton;
 
-using Nova.Assistant;
 using Nova.Control.Clock;
 using Nova.Diagnostics;
-using Nova.Drawing;
-using Nova.Net.Http;
-using Nova.Pluto;
-using Nova.Pluto.ClientCommonFile;
 using Nova.Pluto.PlutoManager.Common;
 using Nova.Pluto.PlutoManager.Common.ClientManagement;
-using Nova.Pluto.PlutoManager.Common.PlayManagement;
 using Nova.Pluto.PlutoManager.Control;
-using Nova.Pluto.PlutoManager.Enum;
 using Nova.Pluto.PlutoManager.UI;
 using Nova.Pluto.SDK;
 using Nova.Players;
-using Nova.Players.Common;
 using Nova.Resource.Language;
-using Nova.Security;
-using Nova.Security.AccessManagement;
-using Nova.Studio.CommonData;
-using Nova.Studio.CommonData.Display;
 using Nova.Studio.UI;
-using Nova.Systems.Firewall;
-using Nova.Weather;
 using Nova.Windows.Forms;
-using Nova.Xml.Serialization;
-using Nova.Xml.Serialization.ObjectPropertySerialize;
 
-using EnableChangedEventArgs = Nova.Players.EnableChangedEventArgs;
 
 namespace PlutoManager
 {

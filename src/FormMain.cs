@@ -3,24 +3,11 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Nova.Control.Assist;
-using Nova.Diagnostics;
-using Nova.Pluto.AVDataProcessServce;
-using Nova.Pluto.ClientCommonFile;
-using Nova.Pluto.PlutoClient.Common;
 using Nova.Pluto.PlutoManager.Common;
 using Nova.Pluto.PlutoManager.Control;
 using Nova.Pluto.PlutoManager.UI;
-using Nova.Pluto.PlutoManager.UI.Common;
-using Nova.Pluto.PlutoManager.UI.Config;
 using Nova.Pluto.SDK;
-using Nova.Resource.Language;
-using Nova.Security.FwHelper;
-using Nova.Systems.Firewall;
 using Nova.Updater;
-using Nova.Updater.UI;
-using Nova.Windows.Forms;
-using Nova.Xml;
-using PlutoManager.Properties;
 
 namespace PlutoManager
 {

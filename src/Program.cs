@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Security.Principal;
 using Nova.Diagnostics;
-using Nova.Pluto.PlutoManager.Common;
-using Nova.Pluto.PlutoManager.UI;
 using Nova.Systems.Firewall;
 
 namespace PlutoManager

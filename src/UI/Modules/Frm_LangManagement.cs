@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Nova.Pluto.SDK;
+
+namespace Nova.Pluto.PlutoManager.UI
+{
+    /// <summary>
+    /// Language management window: the players, the languages of the program and the current one.
+    /// </summary>
+    public class Frm_LangManagement : Frm_ModuleBase
+    {
+        private ListBox listBox_Lang;
+
+        /// <summary>
+        /// Builds the window listing the languages (culture key to shown name) with the current one chosen.
+        /// </summary>
+        public Frm_LangManagement(Dictionary<string, string> langKeyNameDic, string curLangKey, string curLangName,
+            PlutoRemoteControl remoteControl)
+            : base("Frm_LangManagement", "语言管理")
+        {
+            listBox_Lang = new ListBox { Name = "listBox_Lang", Dock = DockStyle.Right, Width = 180 };
+            foreach (KeyValuePair<string, string> lang in langKeyNameDic)
+            {
+                listBox_Lang.Items.Add(lang.Value);
+                if (string.Equals(lang.Key, curLangKey, StringComparison.OrdinalIgnoreCase))
+                {
+                    listBox_Lang.SelectedIndex = listBox_Lang.Items.Count - 1;
+                }
+            }
+            panel_Operate.Controls.Add(MakeLabel("label_CurLang", "当前语言:"));
+            panel_Operate.Controls.Add(MakeLabel("label_CurLangName", curLangName));
+            Controls.Add(listBox_Lang);
+            listBox_Lang.SendToBack();
+        }
+
+        /// <summary>Whether the window may close: it keeps nothing unapplied, so always.</summary>
+        public bool IsCanCloseForm
+        {
+            get { return true; }
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System.Windows.Forms;
+using Nova.Pluto.SDK;
+using Nova.Xml.Serialization;
+
+namespace Nova.Pluto.PlutoManager.UI
+{
+    /// <summary>
+    /// Online upgrade window: the players, and the player software and OS upgrade files.
+    /// </summary>
+    public class Frm_OnlineUpgrade : Frm_ModuleBase
+    {
+        /// <summary>Card type of each player, by MAC, as saved in the config.</summary>
+        public static SerializableDictionary<string, string> ClientCardTypeDic { get; set; }
+
+        /// <summary>Raised with the kind of upgrade and the file the user chose for it.</summary>
+        public event UpgradeFilePathIsChangedEventHandler UpgradeFilePathIsChangedEvent;
+
+        private TextBox textBox_SoftwarePath;
+        private TextBox textBox_OSPath;
+
+        /// <summary>Builds the window showing the saved upgrade files.</summary>
+        public Frm_OnlineUpgrade(PlutoRemoteControl remoteControl, string softwarePath, string osPath)
+            : base("Frm_OnlineUpgrade", "在线升级")
+        {
+            textBox_SoftwarePath = AddFileRow("label_SoftwarePath", "软件升级文件:", softwarePath, "button_SoftwarePath",
+                (s, e) => SetUpgradeFile(UpgradeType.UpgradeSoftware, BrowseFile()));
+            textBox_OSPath = AddFileRow("label_OSPath", "系统升级文件:", osPath, "button_OSPath",
+                (s, e) => SetUpgradeFile(UpgradeType.UpgradeOSProduct, BrowseFile()));
+        }
+
+        /// <summary>Whether the window may close: it keeps nothing unapplied, so always.</summary>
+        public bool IsCanCloseForm
+        {
+            get { return true; }
+        }
+
+        /// <summary>Shows and reports the file chosen for one kind of upgrade (null: none chosen).</summary>
+        private void SetUpgradeFile(UpgradeType type, string path)
+        {
+            if (path == null)
+            {
+                return;
+            }
+            (type == UpgradeType.UpgradeSoftware ? textBox_SoftwarePath : textBox_OSPath).Text = path;
+            if (UpgradeFilePathIsChangedEvent != null)
+            {
+                UpgradeFilePathIsChangedEvent(this, new UpgradeFilePathIsChangedEventArgs(type, path));
+            }
+        }
+    }
+}
