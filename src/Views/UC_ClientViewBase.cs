@@ -142,8 +142,9 @@ namespace PlutoManager
         }
 
         /// <summary>
-        /// Makes a two-column table with a row "title  value" for each name/title pair; the value
-        /// labels are named by the names (the title labels by name + "Title").
+        /// Makes a two-column table with a row "title  value" for each name/title pair; the title
+        /// labels are named by the names (so the language file sets them), the value labels by
+        /// name + "Value".
         /// </summary>
         protected static TableLayoutPanel MakeTable(string[] nameTitles, out Label[] valueLabels)
         {
@@ -154,8 +155,8 @@ namespace PlutoManager
             valueLabels = new Label[nameTitles.Length / 2];
             for (int i = 0; i < valueLabels.Length; i++)
             {
-                table.Controls.Add(MakeLabel(nameTitles[2 * i] + "Title", nameTitles[2 * i + 1]), 0, i);
-                valueLabels[i] = MakeLabel(nameTitles[2 * i], "0");
+                table.Controls.Add(MakeLabel(nameTitles[2 * i], nameTitles[2 * i + 1]), 0, i);
+                valueLabels[i] = MakeLabel(nameTitles[2 * i] + "Value", "0");
                 table.Controls.Add(valueLabels[i], 1, i);
             }
             return table;

@@ -150,7 +150,7 @@ namespace PlutoManager.Tests
                 Assert.Single(OpenedBy(() => Command(form, "ToolStripButton_Restart").PerformClick()));
                 Assert.Contains("Frm_ClientInfo", OpenedBy(() => Command(form, "ToolStripButton_Rename").PerformClick()));
                 Assert.Contains("Frm_ConfigIP", OpenedBy(() => Command(form, "ToolStripButton_ModifyIP").PerformClick()));
-                Assert.Equal("00-11-22-33-44-61", TestSupport.Get<Frm_ConfigIP>(form, "_configIPFrm").ClientInfo.ClientInfo.SystemInfo.MAC);
+                Assert.Equal((string)list.SelectedItems[0].Tag, TestSupport.Get<Frm_ConfigIP>(form, "_configIPFrm").ClientInfo.ClientInfo.SystemInfo.MAC);
                 Assert.Contains("Frm_ConfigServerInfo", OpenedBy(() => Command(form, "ToolStripButton_ConfigServer").PerformClick()));
                 Assert.NotEmpty(OpenedBy(() => Command(form, "ToolStripButton_AddClient").PerformClick()));
 
@@ -194,7 +194,7 @@ namespace PlutoManager.Tests
                     TestSupport.WaitUntil(() => errorPanel.Visible, 20000);
                     Assert.False(TestSupport.Get<UC_SimpleClientInfo>(form, "SimpleClientInfo_UC").Visible);
                     Assert.Equal(TestSupport.Get<Dictionary<string, ClientStatusInfo>>(form, "_clientStatusDic").Count.ToString(),
-                                 Find<Label>(errorPanel, "Label_ClientCount").Text);
+                                 Find<Label>(errorPanel, "Label_ClientCountValue").Text);
                     Assert.Contains("Frm_ConfigServerInfo", OpenedBy(() => ClickLink(errorPanel, "LinkLabel_ConfigServer")));
                 }
                 finally
