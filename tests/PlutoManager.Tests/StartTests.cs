@@ -73,9 +73,9 @@ namespace PlutoManager.Tests
             {
                 Assert.Equal("up", first.StandardOutput.ReadLine());
                 string output;
-                RunChild("second", out output);
+                Assert.Equal(0, RunChild("second", out output));
                 Assert.Contains("asked", output);
-                Assert.Contains("loaded=False", output);
+                Assert.DoesNotContain("shown", output);
             }
             finally
             {
@@ -85,7 +85,9 @@ namespace PlutoManager.Tests
 
         private static Process StartChild(string mode)
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + typeof(StartTests).Assembly.Location + "\" " + mode);
+            // Run through the runtime copy named after the test program, as the README starts PlutoManager.
+            string program = typeof(StartTests).Assembly.Location;
+            ProcessStartInfo info = new ProcessStartInfo(Path.ChangeExtension(program, null), "\"" + program + "\" " + mode);
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             return Process.Start(info);
@@ -119,7 +121,6 @@ namespace PlutoManager.Tests
                 }
             };
             Application.Run(form);
-            Console.WriteLine("loaded=" + TestSupport.Get<bool>(form, "_frmIsLoaded"));
             return 3;
         }
     }

@@ -112,6 +112,9 @@ namespace PlutoManager.Tests
         {
             Call(form, "DisposeCycleCorrectTime");
             Call(form, "TerminateServer");
+            // The players' disconnect events reach the window before it goes.
+            DateTime end = DateTime.Now.AddMilliseconds(300);
+            WaitUntil(() => DateTime.Now > end);
             form.Dispose();
         }
     }
