@@ -75,7 +75,7 @@ namespace PlutoManager.Tests
                 string output;
                 Assert.Equal(0, RunChild("second", out output));
                 Assert.Contains("asked", output);
-                Assert.DoesNotContain("shown", output);
+                Assert.DoesNotContain("loaded=True", output);
             }
             finally
             {
@@ -113,7 +113,7 @@ namespace PlutoManager.Tests
             });
             form.Shown += (s, e) =>
             {
-                Console.WriteLine(args[0] == "stay" ? "up" : "shown");
+                Console.WriteLine(args[0] == "stay" ? "up" : "loaded=" + TestSupport.Get<bool>(form, "_frmIsLoaded"));
                 if (args[0] == "close")
                 {
                     Console.WriteLine("config=" + TestSupport.Get<string>(form, "_configFilePath"));
