@@ -119,5 +119,43 @@ namespace Nova.Pluto.PlutoManager.Common
                    && clientStatusInfo.ClientInfo.SystemInfo != null
                    && !string.IsNullOrEmpty(clientStatusInfo.ClientInfo.SystemInfo.MAC);
         }
+
+        /// <summary>Copies of the valid entries (see DetectClientInfoIsValid), keyed by MAC; empty for null.</summary>
+        public static Dictionary<string, ClientStatusInfo> CopyValidByMac(Dictionary<string, ClientStatusInfo> clientStatusDic)
+        {
+            Dictionary<string, ClientStatusInfo> copies = new Dictionary<string, ClientStatusInfo>();
+            if (clientStatusDic != null)
+            {
+                foreach (ClientStatusInfo info in clientStatusDic.Values)
+                {
+                    if (DetectClientInfoIsValid(info))
+                    {
+                        copies[info.ClientInfo.SystemInfo.MAC] = (ClientStatusInfo)info.Clone();
+                    }
+                }
+            }
+            return copies;
+        }
+
+        /// <summary>Marks every given entry offline.</summary>
+        public static void SetOffLine(IEnumerable<ClientStatusInfo> infos)
+        {
+            foreach (ClientStatusInfo info in infos)
+            {
+                info.StatusType = ClientStatusType.OffLine;
+            }
+        }
+
+        /// <summary>Turns the given entries found by a search back into available ones.</summary>
+        public static void ResetSearched(IEnumerable<ClientStatusInfo> infos)
+        {
+            foreach (ClientStatusInfo info in infos)
+            {
+                if (info.StatusType == ClientStatusType.Searched)
+                {
+                    info.StatusType = ClientStatusType.Available;
+                }
+            }
+        }
     }
 }

@@ -61,10 +61,7 @@ namespace PlutoManager
         /// </summary>
         public void DisconnectAllClient()
         {
-            foreach (ClientStatusInfo clientInfo in _clientDic.Values)
-            {
-                clientInfo.StatusType = ClientStatusType.OffLine;
-            }
+            ClientStatusInfo.SetOffLine(_clientDic.Values);
             RefreshView();
         }
 
@@ -73,13 +70,7 @@ namespace PlutoManager
         /// </summary>
         public void ResetSearchedClientStatus()
         {
-            foreach (ClientStatusInfo clientInfo in _clientDic.Values)
-            {
-                if (clientInfo.StatusType == ClientStatusType.Searched)
-                {
-                    clientInfo.StatusType = ClientStatusType.Available;
-                }
-            }
+            ClientStatusInfo.ResetSearched(_clientDic.Values);
             RefreshView();
         }
 

@@ -85,27 +85,20 @@ namespace Nova.Pluto.PlutoManager.UI
             textBox_GroupName = new TextBox { Name = "textBox_GroupName", Width = 120 };
 
             FlowLayoutPanel row1 = new FlowLayoutPanel { Location = new Point(8, 344), Size = new Size(630, 30) };
-            row1.Controls.Add(MakeButton("button_Add", "添加终端", (s, e) => OpenAddClientFrm(this, _groupNameList, CurSearchClientsInfo)));
-            row1.Controls.Add(MakeButton("button_Refresh", "刷新", (s, e) => RefreshSelectedClients()));
-            row1.Controls.Add(MakeButton("button_Rename", "重命名", (s, e) => RenameSelectedClient()));
-            row1.Controls.Add(MakeButton("button_Delete", "删除终端", (s, e) => DeleteSelectedClients()));
+            row1.Controls.Add(Frm_ClientListBase.MakeButton("button_Add", "添加终端", (s, e) => OpenAddClientFrm(this, _groupNameList, CurSearchClientsInfo)));
+            row1.Controls.Add(Frm_ClientListBase.MakeButton("button_Refresh", "刷新", (s, e) => RefreshSelectedClients()));
+            row1.Controls.Add(Frm_ClientListBase.MakeButton("button_Rename", "重命名", (s, e) => RenameSelectedClient()));
+            row1.Controls.Add(Frm_ClientListBase.MakeButton("button_Delete", "删除终端", (s, e) => DeleteSelectedClients()));
             row1.Controls.Add(new Label { Name = "label_Sort", Text = "排序:", AutoSize = true, Margin = new Padding(8, 8, 0, 0) });
             row1.Controls.Add(comboBox_Sort);
             FlowLayoutPanel row2 = new FlowLayoutPanel { Location = new Point(8, 376), Size = new Size(630, 30) };
             row2.Controls.Add(textBox_GroupName);
-            row2.Controls.Add(MakeButton("button_NewGroup", "新建分组", (s, e) => AddGroup(textBox_GroupName.Text.Trim())));
-            row2.Controls.Add(MakeButton("button_DeleteGroup", "删除分组", (s, e) => DeleteCurrentGroup()));
+            row2.Controls.Add(Frm_ClientListBase.MakeButton("button_NewGroup", "新建分组", (s, e) => AddGroup(textBox_GroupName.Text.Trim())));
+            row2.Controls.Add(Frm_ClientListBase.MakeButton("button_DeleteGroup", "删除分组", (s, e) => DeleteCurrentGroup()));
             row2.Controls.Add(comboBox_MoveTo);
-            row2.Controls.Add(MakeButton("button_Move", "移动到分组", (s, e) => MoveSelectedClients(comboBox_MoveTo.SelectedIndex < 0 ? null : _groupKeys[comboBox_MoveTo.SelectedIndex])));
+            row2.Controls.Add(Frm_ClientListBase.MakeButton("button_Move", "移动到分组", (s, e) => MoveSelectedClients(comboBox_MoveTo.SelectedIndex < 0 ? null : _groupKeys[comboBox_MoveTo.SelectedIndex])));
             Controls.AddRange(new System.Windows.Forms.Control[] { listBox_Group, listView_Client, row1, row2 });
             FillGroupList();
-        }
-
-        private static Button MakeButton(string name, string text, EventHandler click)
-        {
-            Button button = new Button { Name = name, Text = text, AutoSize = true };
-            button.Click += click;
-            return button;
         }
 
         #region Called by the main window
@@ -119,17 +112,7 @@ namespace Nova.Pluto.PlutoManager.UI
             _allSortType = allSortType;
             _groupNameList = groupNameList == null ? new List<string>() : new List<string>(groupNameList);
             _groupSortDic = groupSortDic == null ? new Dictionary<string, ClientSortType>() : new Dictionary<string, ClientSortType>(groupSortDic);
-            _clientDic = new Dictionary<string, ClientStatusInfo>();
-            if (clientStatusDic != null)
-            {
-                foreach (ClientStatusInfo info in clientStatusDic.Values)
-                {
-                    if (ClientStatusInfo.DetectClientInfoIsValid(info))
-                    {
-                        _clientDic[info.ClientInfo.SystemInfo.MAC] = (ClientStatusInfo)info.Clone();
-                    }
-                }
-            }
+            _clientDic = ClientStatusInfo.CopyValidByMac(clientStatusDic);
             FillGroupList();
         }
 
@@ -167,10 +150,7 @@ namespace Nova.Pluto.PlutoManager.UI
         /// </summary>
         public void DisconnectAllClient()
         {
-            foreach (ClientStatusInfo info in _clientDic.Values)
-            {
-                info.StatusType = ClientStatusType.OffLine;
-            }
+            ClientStatusInfo.SetOffLine(_clientDic.Values);
             FillClientList();
         }
 
@@ -179,13 +159,7 @@ namespace Nova.Pluto.PlutoManager.UI
         /// </summary>
         public void ResetSearchedClientStatus()
         {
-            foreach (ClientStatusInfo info in _clientDic.Values)
-            {
-                if (info.StatusType == ClientStatusType.Searched)
-                {
-                    info.StatusType = ClientStatusType.Available;
-                }
-            }
+            ClientStatusInfo.ResetSearched(_clientDic.Values);
             FillClientList();
         }
 
@@ -478,32 +452,15 @@ namespace Nova.Pluto.PlutoManager.UI
             listView_Client.Items.Clear();
             foreach (ClientStatusInfo info in list)
             {
-                var systemInfo = info.ClientInfo.SystemInfo;
-                ListViewItem item = new ListViewItem(new string[] { systemInfo.Name, systemInfo.IP });
-                item.Tag = systemInfo.MAC;
-                item.ImageKey = GetStatusImageKey(info.StatusType);
+                ListViewItem item = Frm_ClientListBase.MakeClientItem(listView_Client, info);
                 listView_Client.Items.Add(item);
-                item.Selected = selectedMacs.Contains(systemInfo.MAC);
+                item.Selected = selectedMacs.Contains(info.ClientInfo.SystemInfo.MAC);
             }
             listView_Client.EndUpdate();
 
             _isFilling = true;
             comboBox_Sort.SelectedIndex = (int)sortType;
             _isFilling = false;
-        }
-
-        /// <summary>
-        /// The image list key of a status icon, adding the icon on first use.
-        /// </summary>
-        private string GetStatusImageKey(ClientStatusType statusType)
-        {
-            string key = statusType.ToString();
-            Image image = StaticFunction.GetStatusImage(statusType);
-            if (image != null && !listView_Client.SmallImageList.Images.ContainsKey(key))
-            {
-                listView_Client.SmallImageList.Images.Add(key, image);
-            }
-            return key;
         }
 
         #endregion
