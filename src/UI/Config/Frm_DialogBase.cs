@@ -47,7 +47,7 @@ namespace Nova.Pluto.PlutoManager.UI
             get { return _errorLabel.Text; }
         }
 
-        /// <summary>Adds a row: a label (when labelText is not null) and control on its right.</summary>
+        /// <summary>Adds a row: a label (when labelText is not null) and control on its right, up to the edge.</summary>
         protected T AddRow<T>(string labelName, string labelText, T control) where T : System.Windows.Forms.Control
         {
             int left = 12;
@@ -57,10 +57,7 @@ namespace Nova.Pluto.PlutoManager.UI
                 left = 136;
             }
             control.Location = new Point(left, _nextTop);
-            if (control.Width < 100 || left + control.Width > 388)
-            {
-                control.Width = 388 - left;
-            }
+            control.Width = 388 - left;
             Controls.Add(control);
             _nextTop += System.Math.Max(control.Height, 23) + 6;
             return control;
