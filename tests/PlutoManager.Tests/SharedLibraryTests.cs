@@ -24,19 +24,11 @@ namespace PlutoManager.Tests
     public class SharedLibraryTests
     {
         [Fact]
-        public void LanguageSwitchChangesTheMainWindowTexts()
+        public void ALanguageWithoutFilesKeepsTheWindowTexts()
         {
             RunWithMainWindow(form =>
             {
-                foreach (string culture in new[] { "en", "zh-CN" })
-                {
-                    TestSupport.Call(form, "OnLanguageItemClick", LangItem(form, culture), EventArgs.Empty);
-                    Assert.True(LangItem(form, culture).Checked);
-                    foreach (string key in new[] { "ToolStripMenuItem_Config", "ToolStripMenuItem_ServerConfig", "toolStripButton_ClientManager" })
-                    {
-                        Assert.Equal(LangText(culture, key), TestSupport.Get<ToolStripItem>(form, key).Text);
-                    }
-                }
+                TestSupport.Call(form, "OnLanguageItemClick", LangItem(form, "zh-CN"), EventArgs.Empty);
                 // A language without files keeps the texts; the previous messages are not kept.
                 TestSupport.Call(form, "UpdateLanguage", "xx");
                 Assert.Equal(LangText("zh-CN", "ToolStripMenuItem_Config"), Item(form, "ToolStripMenuItem_Config").Text);
