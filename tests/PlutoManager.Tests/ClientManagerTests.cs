@@ -233,7 +233,7 @@ namespace PlutoManager.Tests
 
         private static void Click(Form form, string button)
         {
-            ((Button)form.Controls.Find(button, true)[0]).PerformClick();
+            TestSupport.Find<Button>(form, button).PerformClick();
         }
 
         /// <summary>Shows a group in client management and selects the given players in it.</summary>

@@ -15,18 +15,13 @@ namespace PlutoManager.Tests
     /// </summary>
     public class DialogTests
     {
-        private static T Find<T>(Form form, string name) where T : Control
-        {
-            return (T)form.Controls.Find(name, true)[0];
-        }
-
         /// <summary>Once a window of type T opens, runs fill on it and presses OK.</summary>
         private static void FillAndOk<T>(Action<T> fill) where T : Form
         {
             TestSupport.WhenShown(f => f is T, f =>
             {
                 fill((T)f);
-                Find<Button>(f, "button_OK").PerformClick();
+                TestSupport.Find<Button>(f, "button_OK").PerformClick();
             });
         }
 
@@ -49,8 +44,8 @@ namespace PlutoManager.Tests
             {
                 FillAndOk<Frm_ConfigServerInfo>(f =>
                 {
-                    Find<NumericUpDown>(f, "numericUpDown_CmdPort").Value = 17321;
-                    Find<NumericUpDown>(f, "numericUpDown_FilePort").Value = 17322;
+                    TestSupport.Find<NumericUpDown>(f, "numericUpDown_CmdPort").Value = 17321;
+                    TestSupport.Find<NumericUpDown>(f, "numericUpDown_FilePort").Value = 17322;
                 });
                 TestSupport.Call(form, "ToolStripMenuItem_ServerConfig_Click", null, EventArgs.Empty);
                 TestSupport.WaitUntil(() => !TestSupport.Get<bool>(form, "_isInitServer"));
@@ -81,7 +76,7 @@ namespace PlutoManager.Tests
             FormMain form = TestSupport.StartMainWindow();
             try
             {
-                FillAndOk<Frm_PlayListPathConfig>(f => Find<TextBox>(f, "textBox_Path").Text = folder);
+                FillAndOk<Frm_PlayListPathConfig>(f => TestSupport.Find<TextBox>(f, "textBox_Path").Text = folder);
                 TestSupport.Call(form, "ToolStripMenuItem_PlayListSaveFolder_Click", null, EventArgs.Empty);
 
                 Assert.Equal(folder, TestSupport.Get<PlutoManagerConfigInfo>(form, "_curConfigInfo").PlayListSaveDirectory);
@@ -99,8 +94,8 @@ namespace PlutoManager.Tests
         {
             FillAndOk<Frm_AuthorizeConfig>(f =>
             {
-                Find<RadioButton>(f, byFile ? "radioButton_File" : "radioButton_Password").Checked = true;
-                Find<TextBox>(f, byFile ? "textBox_File" : "textBox_Password").Text = value;
+                TestSupport.Find<RadioButton>(f, byFile ? "radioButton_File" : "radioButton_Password").Checked = true;
+                TestSupport.Find<TextBox>(f, byFile ? "textBox_File" : "textBox_Password").Text = value;
             });
             TestSupport.Call(form, "ToolStripMenuItem_AuthorizeConfig_Click", null, EventArgs.Empty);
             TestSupport.WaitUntil(() => !TestSupport.Get<bool>(form, "_isInitServer")
@@ -141,7 +136,7 @@ namespace PlutoManager.Tests
             FormMain form = TestSupport.StartMainWindow();
             try
             {
-                FillAndOk<Frm_EditModeConfig>(f => Find<RadioButton>(f, "radioButton_SignProgramEdit").Checked = true);
+                FillAndOk<Frm_EditModeConfig>(f => TestSupport.Find<RadioButton>(f, "radioButton_SignProgramEdit").Checked = true);
                 TestSupport.Call(form, "ToolStripMenuItem_ConfigEditMode_Click", null, EventArgs.Empty);
 
                 var mode = TestSupport.Get<PlutoManagerConfigInfo>(form, "_curConfigInfo").CurPlayEditModeInfo;
@@ -166,7 +161,7 @@ namespace PlutoManager.Tests
                 string shown = null;
                 TestSupport.WhenShown(f => f is Frm_SWCompatibility, f =>
                 {
-                    shown = Find<TextBox>(f, "textBox_Info").Text;
+                    shown = TestSupport.Find<TextBox>(f, "textBox_Info").Text;
                     f.Close();
                 });
                 TestSupport.Call(form, "ToolStripMenuItem_Compatibility_Click", null, EventArgs.Empty);
@@ -174,8 +169,8 @@ namespace PlutoManager.Tests
 
                 TestSupport.Call(form, "toolStripButton_SelfTest_Click", null, EventArgs.Empty);
                 Form test = TestSupport.Get<Form>(form, "_testFrm");
-                Find<TextBox>(test, "textBox_LogFolder").Text = folder;
-                Find<CheckBox>(test, "checkBox_SaveConnectLog").Checked = true;
+                TestSupport.Find<TextBox>(test, "textBox_LogFolder").Text = folder;
+                TestSupport.Find<CheckBox>(test, "checkBox_SaveConnectLog").Checked = true;
                 Assert.True(TestSupport.Get<bool>(form, "_isSaveConnectInfo"));
                 Assert.Equal(folder, TestSupport.Get<string>(form, "_connectInfoSaveFolder"));
 
@@ -219,14 +214,14 @@ namespace PlutoManager.Tests
                 foreach (string ip in new[] { "", "127.0.0", "127.0.0.256", "a.b.c.d", "1.2.3.4.5" })
                 {
                     config.IP = ip;
-                    Find<Button>(config, "button_Apply").PerformClick();
+                    TestSupport.Find<Button>(config, "button_Apply").PerformClick();
                 }
                 Assert.Equal(0, applied);
                 config.IP = "127.0.0.80";
-                Find<Button>(config, "button_Apply").PerformClick();
+                TestSupport.Find<Button>(config, "button_Apply").PerformClick();
                 config.IsEnableDHCP = true;
                 config.IP = "bad";
-                Find<Button>(config, "button_Apply").PerformClick();
+                TestSupport.Find<Button>(config, "button_Apply").PerformClick();
                 Assert.Equal(2, applied);
             }
         }

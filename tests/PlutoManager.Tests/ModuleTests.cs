@@ -174,7 +174,7 @@ namespace PlutoManager.Tests
 
         private static void Click(Form frm, string button)
         {
-            ((Button)frm.Controls.Find(button, true)[0]).PerformClick();
+            TestSupport.Find<Button>(frm, button).PerformClick();
         }
 
         private Dictionary<string, ClientStatusInfo> Clients

@@ -124,7 +124,7 @@ namespace PlutoManager.Tests
             Assert.True(publish.Visible);
             ListBox lists = TestSupport.Get<ListBox>(publish, "listBox_PlayList");
             lists.SelectedIndex = lists.Items.IndexOf("Noon");
-            ((Button)publish.Controls.Find("button_Publish", true)[0]).PerformClick();
+            TestSupport.Find<Button>(publish, "button_Publish").PerformClick();
 
             Assert.Contains("Lobby (127.0.0.31): received", publish.LastPublishResult);
             Assert.Contains("Hall (127.0.0.32): offline, not sent", publish.LastPublishResult);
@@ -169,8 +169,8 @@ namespace PlutoManager.Tests
             File.WriteAllText(Path.Combine(other, "second.playlist"), _media + "\n");
             TestSupport.WhenShown(f => f is Frm_PlayListPathConfig, f =>
             {
-                f.Controls.Find("textBox_Path", true)[0].Text = other;
-                ((Button)f.Controls.Find("button_OK", true)[0]).PerformClick();
+                TestSupport.Find<Control>(f, "textBox_Path").Text = other;
+                TestSupport.Find<Button>(f, "button_OK").PerformClick();
             });
             TestSupport.Call(_form, "ToolStripMenuItem_PlayListSaveFolder_Click", null, EventArgs.Empty);
             Assert.Equal(other, SavedConfig().PlayListSaveDirectory);

@@ -178,8 +178,8 @@ namespace PlutoManager.Tests
             string emptyError = null, duplicateError = null;
             TestSupport.WhenShown(f => f is Frm_ClientInfo, f =>
             {
-                Control name = f.Controls.Find("textBox_NewName", true)[0];
-                Button ok = (Button)f.Controls.Find("button_OK", true)[0];
+                Control name = TestSupport.Find<Control>(f, "textBox_NewName");
+                Button ok = TestSupport.Find<Button>(f, "button_OK");
                 name.Text = " ";
                 ok.PerformClick();
                 emptyError = ((Frm_ClientInfo)f).ErrorText;

@@ -58,6 +58,12 @@ namespace PlutoManager.Tests
             type.GetField(field, AnyMember).SetValue(target is Type ? null : target, value);
         }
 
+        /// <summary>Finds a control by Name anywhere under root.</summary>
+        public static T Find<T>(Control root, string name) where T : Control
+        {
+            return (T)root.Controls.Find(name, true)[0];
+        }
+
         /// <summary>Pumps the message loop until cond() holds.</summary>
         public static void WaitUntil(Func<bool> cond, int timeoutMs = 10000)
         {

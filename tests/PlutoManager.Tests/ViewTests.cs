@@ -16,20 +16,15 @@ namespace PlutoManager.Tests
     /// </summary>
     public class ViewTests
     {
-        private static T Find<T>(Control root, string name) where T : Control
-        {
-            return (T)root.Controls.Find(name, true)[0];
-        }
-
         private static void ClickLink(Control root, string name)
         {
-            LinkLabel link = Find<LinkLabel>(root, name);
+            LinkLabel link = TestSupport.Find<LinkLabel>(root, name);
             TestSupport.Call(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
         }
 
         private static ToolStripItem Command(FormMain form, string name)
         {
-            ToolStrip strip = Find<ToolStrip>(TestSupport.Get<UC_ClientListView>(form, "ClientListView_UC"), "ToolStrip_ClientList");
+            ToolStrip strip = TestSupport.Find<ToolStrip>(TestSupport.Get<UC_ClientListView>(form, "ClientListView_UC"), "ToolStrip_ClientList");
             if (name.StartsWith("ToolStripMenuItem_By"))
             {
                 return ((ToolStripDropDownItem)strip.Items["ToolStripDropDownButton_Sort"]).DropDownItems[name];
@@ -91,7 +86,7 @@ namespace PlutoManager.Tests
         {
             PlutoSystemManager manager = TestSupport.Get<PlutoSystemManager>(form, "_plutoSystemManager");
             manager.ConnectSystemByIP(ConstInfo.ConnectAllIpAddress, (string)TestSupport.Call(form, "SerializeUDPSearchTag", false, false));
-            ListView list = Find<ListView>(TestSupport.Get<UC_ClientListView>(form, "ClientListView_UC"), "ListView_Client");
+            ListView list = TestSupport.Find<ListView>(TestSupport.Get<UC_ClientListView>(form, "ClientListView_UC"), "ListView_Client");
             TestSupport.WaitUntil(() => Array.TrueForAll(macs, mac => IndexOf(list, mac) >= 0));
             foreach (string mac in macs)
             {
@@ -194,7 +189,7 @@ namespace PlutoManager.Tests
                     TestSupport.WaitUntil(() => errorPanel.Visible, 20000);
                     Assert.False(TestSupport.Get<UC_SimpleClientInfo>(form, "SimpleClientInfo_UC").Visible);
                     Assert.Equal(TestSupport.Get<Dictionary<string, ClientStatusInfo>>(form, "_clientStatusDic").Count.ToString(),
-                                 Find<Label>(errorPanel, "Label_ClientCountValue").Text);
+                                 TestSupport.Find<Label>(errorPanel, "Label_ClientCountValue").Text);
                     Assert.Contains("Frm_ConfigServerInfo", OpenedBy(() => ClickLink(errorPanel, "LinkLabel_ConfigServer")));
                 }
                 finally
