@@ -57,16 +57,16 @@ namespace Nova.Pluto.PlutoManager.UI
             switch (result)
             {
                 case NetWorkResult.Successful:
-                    text = "Succeeded";
+                    text = "成功";
                     break;
                 case NetWorkResult.SystemNotExist:
-                    text = "The player does not exist";
+                    text = "终端不存在";
                     break;
                 case NetWorkResult.SystemNotReachable:
-                    text = "The player cannot be reached";
+                    text = "终端无法连接";
                     break;
                 default:
-                    text = "The command could not be sent";
+                    text = "命令无法发送";
                     break;
             }
             return UpdateLanguageInfo.GetLangControlText(LangHashTable, result.ToString(), text) + detail;

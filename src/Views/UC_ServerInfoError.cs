@@ -8,7 +8,8 @@ namespace PlutoManager
 {
     /// <summary>
     /// Shown in the main window when the server cannot start: says that the server settings are
-    /// not valid, counts the known players and offers a link to the server settings.
+    /// not valid, counts the known players and offers a link to the server settings. Its texts
+    /// come from the main window's section of the language file, by the names of its labels.
     /// </summary>
     public class UC_ServerInfoError : UC_ClientViewBase
     {

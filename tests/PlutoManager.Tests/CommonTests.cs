@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Nova.Pluto.PlutoManager.Common;
 using Nova.Pluto.PlutoManager.Common.ClientManagement;
+using Nova.Pluto.PlutoManager.UI;
 using Nova.Pluto.SDK;
 using Xunit;
 
@@ -123,8 +124,26 @@ namespace PlutoManager.Tests
                 ToolStripMenuItem langMenu = TestSupport.Get<ToolStripMenuItem>(form, "ToolStripMenuItem_Lang");
                 ToolStripItem[] items = langMenu.DropDownItems.Cast<ToolStripItem>().ToArray();
                 Assert.Contains(items, i => (string)i.Tag == "zh-CN");
+                TestSupport.Call(form, "ToolStripMenuItem_ClientControl_Click", null, EventArgs.Empty);
+                Form module = TestSupport.Get<Form>(form, "_clientControlFrm");
+                Assert.Equal("终端控制", module.Text);
                 TestSupport.Call(form, "OnLanguageItemClick", items.First(i => (string)i.Tag == "en"), EventArgs.Empty);
                 Assert.Equal("Settings", TestSupport.Get<ToolStripMenuItem>(form, "ToolStripMenuItem_Config").Text);
+                // Every open window follows, the server-error panel too; a dialog opened now speaks English, messages included.
+                Assert.Equal("Client Control", module.Text);
+                Assert.Equal("Refresh", TestSupport.Find<Button>(module, "button_Refresh").Text);
+                Assert.StartsWith("The server settings", TestSupport.Find<Label>(form, "Label_ServerInvalid").Text);
+                string[] dialog = null;
+                TestSupport.WhenShown(f => f is Frm_AuthorizeConfig, f =>
+                {
+                    TestSupport.Find<RadioButton>(f, "radioButton_File").Checked = true;
+                    TestSupport.Find<TextBox>(f, "textBox_File").Text = "/no/such/file";
+                    TestSupport.Find<Button>(f, "button_OK").PerformClick();
+                    dialog = new[] { f.Text, TestSupport.Find<Button>(f, "button_Cancel").Text, ((Frm_AuthorizeConfig)f).ErrorText };
+                    f.DialogResult = DialogResult.Cancel;
+                });
+                TestSupport.Call(form, "ToolStripMenuItem_AuthorizeConfig_Click", null, EventArgs.Empty);
+                Assert.Equal(new[] { "Authorization", "Cancel", "Choose an existing authorization file." }, dialog);
             }
             finally
             {

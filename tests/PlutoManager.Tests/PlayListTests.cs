@@ -76,8 +76,8 @@ namespace PlutoManager.Tests
             string saved = Path.Combine(_dir, "Morning.playlist");
             Assert.Equal(File.ReadAllText(saved), File.ReadAllText(Manager.GetReceivedPlayFile(Lobby)));
             Assert.Contains("Item=" + _media, File.ReadAllLines(saved));
-            TestSupport.WaitUntil(() => Message.Contains("Lobby (127.0.0.31): received"));
-            Assert.Contains("Hall (127.0.0.32): offline, not sent", Message);
+            TestSupport.WaitUntil(() => Message.Contains("Lobby (127.0.0.31): 已接收"));
+            Assert.Contains("Hall (127.0.0.32): 离线,未发送", Message);
             Assert.Null(Manager.GetReceivedPlayFile(Hall));
         }
 
@@ -126,8 +126,8 @@ namespace PlutoManager.Tests
             lists.SelectedIndex = lists.Items.IndexOf("Noon");
             TestSupport.Find<Button>(publish, "button_Publish").PerformClick();
 
-            Assert.Contains("Lobby (127.0.0.31): received", publish.LastPublishResult);
-            Assert.Contains("Hall (127.0.0.32): offline, not sent", publish.LastPublishResult);
+            Assert.Contains("Lobby (127.0.0.31): 已接收", publish.LastPublishResult);
+            Assert.Contains("Hall (127.0.0.32): 离线,未发送", publish.LastPublishResult);
             Assert.NotNull(Manager.GetReceivedPlayFile(Lobby));
             Assert.Null(Manager.GetReceivedPlayFile(Hall));
 

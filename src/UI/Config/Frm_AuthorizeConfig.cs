@@ -16,14 +16,14 @@ namespace Nova.Pluto.PlutoManager.UI
 
         /// <summary>Creates the dialog on the current source and file.</summary>
         public Frm_AuthorizeConfig(AuthorizeInfoSrcType srcType, string filePath)
-            : base("Frm_AuthorizeConfig", "Authorization")
+            : base("Frm_AuthorizeConfig", "授权配置")
         {
-            _fileRadio = AddRow(null, null, new RadioButton { Name = "radioButton_File", Text = "From an authorization file" });
-            _fileBox = AddRow("label_File", "File:", new TextBox { Name = "textBox_File", Text = filePath ?? "" });
-            AddSideButton("button_Browse", "Browse...", (s, e) => Browse());
-            _passwordRadio = AddRow(null, null, new RadioButton { Name = "radioButton_Password", Text = "From a password" });
-            _passwordBox = AddRow("label_Password", "Password:", new TextBox { Name = "textBox_Password", UseSystemPasswordChar = true });
-            AddButtons("button_OK", "OK", "Cancel");
+            _fileRadio = AddRow(null, null, new RadioButton { Name = "radioButton_File", Text = "使用授权文件" });
+            _fileBox = AddRow("label_File", "文件:", new TextBox { Name = "textBox_File", Text = filePath ?? "" });
+            AddSideButton("button_Browse", "浏览...", (s, e) => Browse());
+            _passwordRadio = AddRow(null, null, new RadioButton { Name = "radioButton_Password", Text = "使用授权密码" });
+            _passwordBox = AddRow("label_Password", "密码:", new TextBox { Name = "textBox_Password", UseSystemPasswordChar = true });
+            AddButtons("button_OK", "确定", "取消");
             _fileRadio.Checked = srcType == AuthorizeInfoSrcType.AuthorizeInfoFile;
             _passwordRadio.Checked = !_fileRadio.Checked;
         }
@@ -63,7 +63,7 @@ namespace Nova.Pluto.PlutoManager.UI
         {
             if (_fileRadio.Checked && !File.Exists(SelectedFile))
             {
-                ShowError("Choose an existing authorization file.");
+                ShowError(GetText("ChooseAuthorizeFile", "请选择一个存在的授权文件!"));
                 return false;
             }
             return true;

@@ -13,11 +13,11 @@ namespace Nova.Pluto.PlutoManager.UI
 
         /// <summary>Creates the dialog with the player's current name and the other players' names.</summary>
         public Frm_ClientInfo(string oldName, List<string> otherClientNameList)
-            : base("Frm_ClientInfo", "Rename player")
+            : base("Frm_ClientInfo", "重命名")
         {
             _otherNames = otherClientNameList ?? new List<string>();
-            _nameBox = AddRow("label_NewName", "Name:", new TextBox { Name = "textBox_NewName", Text = oldName ?? "" });
-            AcceptButton = AddButtons("button_OK", "OK", "Cancel");
+            _nameBox = AddRow("label_NewName", "名称:", new TextBox { Name = "textBox_NewName", Text = oldName ?? "" });
+            AcceptButton = AddButtons("button_OK", "确定", "取消");
         }
 
         /// <summary>The new name.</summary>
@@ -31,12 +31,12 @@ namespace Nova.Pluto.PlutoManager.UI
         {
             if (NewClientName.Length == 0)
             {
-                ShowError("Enter a name.");
+                ShowError(GetText("EnterName", "请输入名称!"));
                 return false;
             }
             if (_otherNames.Contains(NewClientName))
             {
-                ShowError("Another player has this name.");
+                ShowError(GetText("NameExists", "已有终端使用此名称!"));
                 return false;
             }
             return true;

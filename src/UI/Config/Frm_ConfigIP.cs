@@ -22,15 +22,15 @@ namespace Nova.Pluto.PlutoManager.UI
 
         /// <summary>Creates the dialog.</summary>
         public Frm_ConfigIP()
-            : base("Frm_ConfigIP", "IP settings")
+            : base("Frm_ConfigIP", "修改IP")
         {
-            _dhcpBox = AddRow(null, null, new CheckBox { Name = "checkBox_DHCP", Text = "Obtain an IP address automatically (DHCP)" });
-            _ipBox = AddRow("label_IP", "IP address:", new TextBox { Name = "textBox_IP" });
-            _maskBox = AddRow("label_SubnetMask", "Subnet mask:", new TextBox { Name = "textBox_SubnetMask" });
-            _gatewayBox = AddRow("label_Gateway", "Gateway:", new TextBox { Name = "textBox_Gateway" });
+            _dhcpBox = AddRow(null, null, new CheckBox { Name = "checkBox_DHCP", Text = "自动获得IP地址(DHCP)" });
+            _ipBox = AddRow("label_IP", "IP地址:", new TextBox { Name = "textBox_IP" });
+            _maskBox = AddRow("label_SubnetMask", "子网掩码:", new TextBox { Name = "textBox_SubnetMask" });
+            _gatewayBox = AddRow("label_Gateway", "默认网关:", new TextBox { Name = "textBox_Gateway" });
             _dnsBox = AddRow("label_DNS", "DNS:", new TextBox { Name = "textBox_DNS" });
-            AddSideButton("button_Read", "Read", (s, e) => ReadIPParameterEvent?.Invoke(this, new ReadIPParameterEventArgs(ClientInfo)));
-            AddButtons("button_Apply", "Apply", "Close");
+            AddSideButton("button_Read", "读取", (s, e) => ReadIPParameterEvent?.Invoke(this, new ReadIPParameterEventArgs(ClientInfo)));
+            AddButtons("button_Apply", "应用", "关闭");
             _dhcpBox.CheckedChanged += (s, e) => UpdateEnabled();
         }
 
@@ -87,7 +87,7 @@ namespace Nova.Pluto.PlutoManager.UI
             if (!IsEnableDHCP && (!IsIPv4(IP) || !IsIPv4(SubnetMask)
                 || (Gateway.Length > 0 && !IsIPv4(Gateway)) || (DefaultDNS.Length > 0 && !IsIPv4(DefaultDNS))))
             {
-                ShowError("Enter valid IPv4 addresses (e.g. 192.168.0.10).");
+                ShowError(GetText("InvalidIP", "请输入有效的IPv4地址(如192.168.0.10)!"));
                 return;
             }
             ApplySetIPParameterEvent?.Invoke(this, new SetIPParameterEventArgs(ClientInfo, IsEnableDHCP, IP, SubnetMask, Gateway, DefaultDNS));

@@ -15,12 +15,12 @@ namespace Nova.Pluto.PlutoManager.UI
 
         /// <summary>Creates the dialog over the IPs of this machine, showing the current choice.</summary>
         public Frm_ConfigServerInfo(List<ServerParameter> ipParaList, string curIP, int cmdPort, int filePort)
-            : base("Frm_ConfigServerInfo", "Server settings")
+            : base("Frm_ConfigServerInfo", "服务器配置")
         {
-            _ipBox = AddRow("label_ServerIP", "Server IP:", new ComboBox { Name = "comboBox_ServerIP", DropDownStyle = ComboBoxStyle.DropDownList });
-            _cmdPortBox = AddRow("label_CmdPort", "Command port:", NewPortBox("numericUpDown_CmdPort", cmdPort));
-            _filePortBox = AddRow("label_FilePort", "File port:", NewPortBox("numericUpDown_FilePort", filePort));
-            AddButtons("button_OK", "OK", "Cancel");
+            _ipBox = AddRow("label_ServerIP", "服务器IP:", new ComboBox { Name = "comboBox_ServerIP", DropDownStyle = ComboBoxStyle.DropDownList });
+            _cmdPortBox = AddRow("label_CmdPort", "命令端口:", NewPortBox("numericUpDown_CmdPort", cmdPort));
+            _filePortBox = AddRow("label_FilePort", "文件端口:", NewPortBox("numericUpDown_FilePort", filePort));
+            AddButtons("button_OK", "确定", "取消");
             if (ipParaList != null)
             {
                 foreach (ServerParameter para in ipParaList)
@@ -65,7 +65,7 @@ namespace Nova.Pluto.PlutoManager.UI
         {
             if (CurSeletedIP == null)
             {
-                ShowError("Choose an IP of this machine.");
+                ShowError(GetText("ChooseServerIP", "请选择本机的一个IP!"));
                 return false;
             }
             return true;

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using Nova.Resource.Language;
@@ -13,6 +14,7 @@ namespace Nova.Pluto.PlutoManager.UI
     {
         private int _nextTop = 12;
         private readonly Label _errorLabel;
+        private Hashtable _langTable = new Hashtable();
 
         /// <summary>Creates an empty dialog with the given Name (its language section) and title.</summary>
         protected Frm_DialogBase(string name, string text)
@@ -29,10 +31,17 @@ namespace Nova.Pluto.PlutoManager.UI
             _errorLabel = new Label { Name = "label_Error", ForeColor = Color.Red, Size = new Size(376, 20) };
         }
 
-        /// <summary>Sets the texts from the dialog's section of the language file.</summary>
+        /// <summary>Sets the texts from the dialog's section of the language file (also its messages).</summary>
         public void UpdateLanguage(string langFile)
         {
             MultiLanguageUtils.UpdateLanguage(langFile, this);
+            MultiLanguageUtils.ReadLanguageResource(langFile, Name, ref _langTable);
+        }
+
+        /// <summary>A text of the dialog's language section, or the default.</summary>
+        protected string GetText(string key, string defaultText)
+        {
+            return UpdateLanguageInfo.GetLangControlText(_langTable, key, defaultText);
         }
 
         /// <summary>Sets the font of the dialog and its controls.</summary>
@@ -68,7 +77,7 @@ namespace Nova.Pluto.PlutoManager.UI
         {
             System.Windows.Forms.Control last = Controls[Controls.Count - 1];
             last.Width -= 86;
-            Button button = new Button { Name = name, Text = text, Location = new Point(308, last.Top), Size = new Size(80, 23) };
+            Button button = new Button { Name = name, Text = text, Location = new Point(308, last.Top), Size = new Size(80, 25) };
             button.Click += click;
             Controls.Add(button);
             return button;

@@ -15,13 +15,13 @@ namespace Nova.Pluto.PlutoManager.UI
 
         /// <summary>Creates the dialog on the current mode and ask-at-start choice.</summary>
         public Frm_EditModeConfig(PlayEditModeInfo curInfo, bool isNoticeChooseMode)
-            : base("Frm_EditModeConfig", "Edit mode")
+            : base("Frm_EditModeConfig", "编辑模式配置")
         {
             _srcInfo = curInfo;
-            _programRadio = AddRow(null, null, new RadioButton { Name = "radioButton_ProgramEdit", Text = "Program playlist" });
-            _signRadio = AddRow(null, null, new RadioButton { Name = "radioButton_SignProgramEdit", Text = "Sign playlist" });
-            _noticeBox = AddRow(null, null, new CheckBox { Name = "checkBox_NoticeChooseMode", Text = "Ask at start", Checked = isNoticeChooseMode });
-            AddButtons("button_OK", "OK", "Cancel");
+            _programRadio = AddRow(null, null, new RadioButton { Name = "radioButton_ProgramEdit", Text = "节目清单" });
+            _signRadio = AddRow(null, null, new RadioButton { Name = "radioButton_SignProgramEdit", Text = "标牌清单" });
+            _noticeBox = AddRow(null, null, new CheckBox { Name = "checkBox_NoticeChooseMode", Text = "启动时询问", Checked = isNoticeChooseMode });
+            AddButtons("button_OK", "确定", "取消");
             _signRadio.Checked = curInfo != null && curInfo.CurPlayEditMode == PlayFileEditMode.SignProgramEdit;
             _programRadio.Checked = !_signRadio.Checked;
         }

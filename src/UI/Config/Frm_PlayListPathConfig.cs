@@ -12,11 +12,11 @@ namespace Nova.Pluto.PlutoManager.UI
 
         /// <summary>Creates the dialog showing the current folder.</summary>
         public Frm_PlayListPathConfig(string curPath)
-            : base("Frm_PlayListPathConfig", "Playlist folder")
+            : base("Frm_PlayListPathConfig", "清单存储位置")
         {
-            _pathBox = AddRow("label_Path", "Folder:", new TextBox { Name = "textBox_Path", Text = curPath ?? "" });
-            AddSideButton("button_Browse", "Browse...", (s, e) => Browse());
-            AddButtons("button_OK", "OK", "Cancel");
+            _pathBox = AddRow("label_Path", "文件夹:", new TextBox { Name = "textBox_Path", Text = curPath ?? "" });
+            AddSideButton("button_Browse", "浏览...", (s, e) => Browse());
+            AddButtons("button_OK", "确定", "取消");
         }
 
         /// <summary>The chosen folder.</summary>

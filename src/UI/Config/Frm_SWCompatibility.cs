@@ -11,14 +11,14 @@ namespace Nova.Pluto.PlutoManager.UI
     {
         /// <summary>Creates the window for the given kind of view and text.</summary>
         public Frm_SWCompatibility(ViewCompatibilityType viewType, string info)
-            : base("Frm_SWCompatibility", "Compatibility")
+            : base("Frm_SWCompatibility", "兼容性")
         {
             AddRow(null, null, new TextBox
             {
                 Name = "textBox_Info", Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical,
                 Size = new Size(376, 120), Text = info ?? ""
             });
-            AcceptButton = AddButtons("button_OK", "OK", null);
+            AcceptButton = AddButtons("button_OK", "确定", null);
         }
     }
 }

@@ -25,14 +25,14 @@ namespace Nova.Pluto.PlutoManager.UI
             : base(playListDirectory, lastProgramRect, new ListBox { Name = "listBox_Media", HorizontalScrollbar = true })
         {
             Name = "Frm_MakePlayList";
-            Text = "Edit Playlist";
+            Text = "清单编辑";
             listBox_Media = (ListBox)Controls["listBox_Media"];
             if (File.Exists(backgroundPath))
             {
                 BackgroundImage = Image.FromFile(backgroundPath);
             }
-            flowPanel_Button.Controls.Add(MakeButton("button_AddMedia", "Add media...", (s, e) => ChooseMediaFiles()));
-            flowPanel_Button.Controls.Add(MakeButton("button_RemoveMedia", "Remove", (s, e) => RemoveSelectedMedia()));
+            flowPanel_Button.Controls.Add(MakeButton("button_AddMedia", "添加媒体...", (s, e) => ChooseMediaFiles()));
+            flowPanel_Button.Controls.Add(MakeButton("button_RemoveMedia", "移除", (s, e) => RemoveSelectedMedia()));
             flowPanel_Button.Controls.SetChildIndex(flowPanel_Button.Controls["button_AddMedia"], 0);
             flowPanel_Button.Controls.SetChildIndex(flowPanel_Button.Controls["button_RemoveMedia"], 1);
         }

@@ -27,12 +27,12 @@ namespace Nova.Pluto.PlutoManager.UI
             : base(playListDirectory, lastSignListRect, new Panel { Name = "panel_Text" })
         {
             Name = "Frm_MakeSignPlayList";
-            Text = "Edit Sign Playlist";
+            Text = "标牌清单编辑";
             textBox_Text = new TextBox { Name = "textBox_Text", Multiline = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill };
             textBox_Text.TextChanged += (s, e) => _isModified = true;
             label_TextProp = new Label { Name = "label_TextProp", Dock = DockStyle.Top, Height = 24 };
             Controls["panel_Text"].Controls.AddRange(new System.Windows.Forms.Control[] { textBox_Text, label_TextProp });
-            flowPanel_Button.Controls.Add(MakeButton("button_TextProp", "Text settings...", (s, e) => ChooseTextProperty()));
+            flowPanel_Button.Controls.Add(MakeButton("button_TextProp", "文字设置...", (s, e) => ChooseTextProperty()));
             flowPanel_Button.Controls.SetChildIndex(flowPanel_Button.Controls["button_TextProp"], 0);
             ShowTextProperty();
         }

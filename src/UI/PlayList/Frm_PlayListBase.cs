@@ -14,7 +14,7 @@ namespace Nova.Pluto.PlutoManager.UI
         private HashSet<string> _uncheckedMacs = new HashSet<string>();
 
         /// <summary>Builds the players list; checkClients gives it check boxes.</summary>
-        protected Frm_PlayListBase(bool checkClients) : base("Name", 120, 110)
+        protected Frm_PlayListBase(bool checkClients) : base("名称", 120, 110)
         {
             listView_Client.CheckBoxes = checkClients;
             listView_Client.Dock = DockStyle.Right;

@@ -50,13 +50,13 @@ namespace Nova.Pluto.PlutoManager.UI
             textBox_Name = new TextBox { Name = "textBox_Name", Text = "PlayList", Width = 300 };
             textBox_Name.TextChanged += (s, e) => _isModified = true;
             FlowLayoutPanel topPanel = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 32 };
-            topPanel.Controls.Add(new Label { Name = "label_Name", Text = "Name:", AutoSize = true, Margin = new Padding(3, 8, 0, 0) });
+            topPanel.Controls.Add(new Label { Name = "label_Name", Text = "名称:", AutoSize = true, Margin = new Padding(3, 8, 0, 0) });
             topPanel.Controls.Add(textBox_Name);
 
             flowPanel_Button = new FlowLayoutPanel { Name = "flowPanel_Button", Dock = DockStyle.Bottom, Height = 36 };
-            flowPanel_Button.Controls.Add(MakeButton("button_Save", "Save", (s, e) => SavePlayList()));
-            flowPanel_Button.Controls.Add(MakeButton("button_Send", "Send", (s, e) => SendPlayList()));
-            flowPanel_Button.Controls.Add(MakeButton("button_Export", "Export", (s, e) => ExportPlayList()));
+            flowPanel_Button.Controls.Add(MakeButton("button_Save", "保存", (s, e) => SavePlayList()));
+            flowPanel_Button.Controls.Add(MakeButton("button_Send", "发送", (s, e) => SendPlayList()));
+            flowPanel_Button.Controls.Add(MakeButton("button_Export", "导出", (s, e) => ExportPlayList()));
 
             content.Dock = DockStyle.Fill;
             Controls.AddRange(new System.Windows.Forms.Control[] { content, listView_Client, flowPanel_Button, topPanel });
@@ -77,14 +77,14 @@ namespace Nova.Pluto.PlutoManager.UI
             string name = textBox_Name.Text.Trim();
             if (name.Length == 0 || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             {
-                ShowMessage(null, GetText("InvalidName", "Please enter a valid playlist name."), MessageBoxButtons.OK, MessageBoxIconType.Warning);
+                ShowMessage(null, GetText("InvalidName", "请输入有效的清单名称!"), MessageBoxButtons.OK, MessageBoxIconType.Warning);
                 return null;
             }
             string fileName = Path.Combine(PlayFilePathInfo.GetPlayListSaveFolder(_playListDirectory), name + PlayFilePathInfo.PlayListExtension);
             string errorMsg = "";
             if (!PlayFileOperate.SavePlayFile(fileName, MakePlayFileInfo(), ref errorMsg))
             {
-                ShowMessage(null, GetText("SaveFailed", "Saving the playlist failed: ") + errorMsg, MessageBoxButtons.OK, MessageBoxIconType.Error);
+                ShowMessage(null, GetText("SaveFailed", "保存清单失败:") + errorMsg, MessageBoxButtons.OK, MessageBoxIconType.Error);
                 return null;
             }
             _isModified = false;
@@ -157,7 +157,7 @@ namespace Nova.Pluto.PlutoManager.UI
         {
             if (_isModified)
             {
-                DialogResult answer = ShowMessage(null, GetText("SaveChanges", "The playlist has changed. Save it?"),
+                DialogResult answer = ShowMessage(null, GetText("SaveChanges", "清单已修改,是否保存?"),
                     MessageBoxButtons.YesNoCancel, MessageBoxIconType.Question);
                 e.Cancel = answer == DialogResult.Cancel || (answer == DialogResult.Yes && SavePlayList() == null);
                 if (answer == DialogResult.No)

@@ -49,18 +49,18 @@ namespace Nova.Pluto.PlutoManager.UI
             _playManager = playManager;
 
             Name = "Frm_PlayListPublish";
-            Text = "Publish Playlist";
+            Text = "清单发布";
             ClientSize = new Size(600, 400);
             MinimumSize = new Size(400, 300);
 
             listBox_PlayList = new ListBox { Name = "listBox_PlayList", Dock = DockStyle.Fill };
             textBox_Result = new TextBox { Name = "textBox_Result", Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Bottom, Height = 90 };
-            linkLabel_AddClient = new LinkLabel { Name = "linkLabel_AddClient", Text = "No player yet: click to add one", AutoSize = true, Margin = new Padding(6, 8, 0, 0) };
+            linkLabel_AddClient = new LinkLabel { Name = "linkLabel_AddClient", Text = "还没有终端,点击添加", AutoSize = true, Margin = new Padding(6, 8, 0, 0) };
             linkLabel_AddClient.LinkClicked += (s, e) => RaiseClickToAddClient(this);
             FlowLayoutPanel buttons = new FlowLayoutPanel { Name = "flowPanel_Button", Dock = DockStyle.Bottom, Height = 36 };
-            buttons.Controls.Add(MakeButton("button_Publish", "Publish", (s, e) => PublishSelected()));
-            buttons.Controls.Add(MakeButton("button_Export", "Export...", (s, e) => ExportSelected()));
-            buttons.Controls.Add(MakeButton("button_Refresh", "Refresh", (s, e) => RefreshPlayFileList()));
+            buttons.Controls.Add(MakeButton("button_Publish", "发布", (s, e) => PublishSelected()));
+            buttons.Controls.Add(MakeButton("button_Export", "导出...", (s, e) => ExportSelected()));
+            buttons.Controls.Add(MakeButton("button_Refresh", "刷新", (s, e) => RefreshPlayFileList()));
             buttons.Controls.Add(linkLabel_AddClient);
             Controls.AddRange(new System.Windows.Forms.Control[] { listBox_PlayList, listView_Client, textBox_Result, buttons });
             RefreshPlayFileList();
@@ -89,9 +89,9 @@ namespace Nova.Pluto.PlutoManager.UI
                     ExportFolder = dialog.SelectedPath;
                     string errorMsg = "";
                     if (ExportPlayFile(fileName, dialog.SelectedPath, ref errorMsg))
-                        ShowMessage(owner, GetText("ExportSucceed", "The playlist was exported to ") + dialog.SelectedPath, MessageBoxButtons.OK, MessageBoxIconType.Information);
+                        ShowMessage(owner, GetText("ExportSucceed", "清单已导出到:") + dialog.SelectedPath, MessageBoxButtons.OK, MessageBoxIconType.Information);
                     else
-                        ShowMessage(owner, GetText("ExportFailed", "Exporting the playlist failed: ") + errorMsg, MessageBoxButtons.OK, MessageBoxIconType.Error);
+                        ShowMessage(owner, GetText("ExportFailed", "导出清单失败:") + errorMsg, MessageBoxButtons.OK, MessageBoxIconType.Error);
                 }
             }
             if (ExportPublishCompleteEvent != null)
@@ -141,7 +141,7 @@ namespace Nova.Pluto.PlutoManager.UI
             string errorMsg = "";
             if (PlayFileOperate.ReadPlayFile(fileName, ref errorMsg) == null)
             {
-                ShowMessage(owner, GetText("PlayFileError", "The playlist cannot be read: ") + errorMsg, MessageBoxButtons.OK, MessageBoxIconType.Error);
+                ShowMessage(owner, GetText("PlayFileError", "无法读取清单:") + errorMsg, MessageBoxButtons.OK, MessageBoxIconType.Error);
                 return;
             }
 
@@ -152,13 +152,13 @@ namespace Nova.Pluto.PlutoManager.UI
                 if (info.StatusType == ClientStatusType.OnLine)
                     targets.Add(info);
                 else if (info.StatusType == ClientStatusType.NotAuthorize)
-                    result.AppendLine(Describe(info) + GetText("NotAuthorizeNotSent", "not authorized, not sent"));
+                    result.AppendLine(Describe(info) + GetText("NotAuthorizeNotSent", "未授权,未发送"));
                 else
-                    result.AppendLine(Describe(info) + GetText("OffLineNotSent", "offline, not sent"));
+                    result.AppendLine(Describe(info) + GetText("OffLineNotSent", "离线,未发送"));
             }
             if (targets.Count == 0)
             {
-                string question = GetText("NoClientToSend", "No chosen player is online. Add a player now?");
+                string question = GetText("NoClientToSend", "选中的终端都不在线,是否现在添加终端?");
                 if (ShowMessage(owner, question, MessageBoxButtons.YesNo, MessageBoxIconType.Question) == DialogResult.Yes)
                 {
                     RaiseClickToAddClient(owner ?? this);
@@ -170,8 +170,9 @@ namespace Nova.Pluto.PlutoManager.UI
             {
                 OperateFailureCause cause;
                 bool isSent = _playManager.SendPlayFile(info.ClientInfo.SystemInfo.MAC, fileName, out cause);
-                result.AppendLine(Describe(info) + (isSent ? GetText("SendSucceed", "received")
-                    : GetText("SendFailed", "failed: ") + cause.ToString()));
+                result.AppendLine(Describe(info) + (isSent ? GetText("SendSucceed", "已接收")
+                    : GetText("SendFailed", "发送失败:")
+                    + NetWorkResultConvert.GetNetWorkResultString(NetWorkResultConvert.GetNetWorkResult(cause))));
             }
             LastPublishResult = result.ToString();
             textBox_Result.Text = LastPublishResult;
@@ -217,7 +218,7 @@ namespace Nova.Pluto.PlutoManager.UI
         {
             if (listBox_PlayList.SelectedIndex < 0)
             {
-                ShowMessage(this, GetText("ChoosePlayFile", "Please choose a playlist."), MessageBoxButtons.OK, MessageBoxIconType.Warning);
+                ShowMessage(this, GetText("ChoosePlayFile", "请选择一个清单!"), MessageBoxButtons.OK, MessageBoxIconType.Warning);
                 return null;
             }
             return _playFiles[listBox_PlayList.SelectedIndex];
