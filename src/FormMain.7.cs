@@ -114,9 +114,16 @@ namespace PlutoManager
             int count = 0;
             foreach (System.Diagnostics.Process process in processes)
             {
-                if (process.ProcessName == curProcess.ProcessName)
+                try
                 {
-                    ++count;
+                    if (process.ProcessName == curProcess.ProcessName)
+                    {
+                        ++count;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process ended during the scan: its name can no longer be read and it is not counted.
                 }
             }
             return count;

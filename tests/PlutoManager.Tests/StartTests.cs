@@ -33,6 +33,27 @@ namespace PlutoManager.Tests
         }
 
         [Fact]
+        public void SingleInstanceCountSkipsProcessesThatEndDuringTheScan()
+        {
+            FormMain form = new FormMain();
+            bool done = false;
+            // Processes that start and end during the scans: some can no longer be read.
+            System.Threading.Thread churn = new System.Threading.Thread(() => { while (!done) Process.Start("true").WaitForExit(); });
+            churn.Start();
+            try
+            {
+                for (int i = 0; i < 30; i++)
+                    TestSupport.Call(form, "GetCurrentProcessCount");
+            }
+            finally
+            {
+                done = true;
+                churn.Join();
+                form.Dispose();
+            }
+        }
+
+        [Fact]
         public void IPDetectTimerRestartsTheServerWhenTheIPsChange()
         {
             TestSupport.WritePlayers();
