@@ -224,6 +224,7 @@ namespace PlutoManager
                     ReConfigServerInfo(infoList);
                 }
                 //保存当前软件配置信息
+                _curConfigInfo.AuthorizeInfoSrc = frm.CurAuthorizeInfoType;
                 _curConfigInfo.AuthorizeFilePath = frm.SelectedFile;
                 // The config is saved even when nothing changed, and SelectedFile is stored in the
                 // password case too.

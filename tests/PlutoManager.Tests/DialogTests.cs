@@ -122,6 +122,11 @@ namespace PlutoManager.Tests
                 Authorize(form, false, "KEY2", ClientStatusType.NotAuthorize, ClientStatusType.OnLine);
                 Authorize(form, true, keyFile, ClientStatusType.OnLine, ClientStatusType.NotAuthorize);
                 Assert.Equal(keyFile, TestSupport.Get<PlutoManagerConfigInfo>(form, "_curConfigInfo").AuthorizeFilePath);
+                bool reopensOnFile = false;
+                FillAndOk<Frm_AuthorizeConfig>(f => reopensOnFile = TestSupport.Find<RadioButton>(f, "radioButton_File").Checked);
+                TestSupport.Call(form, "ToolStripMenuItem_AuthorizeConfig_Click", null, EventArgs.Empty);
+                Assert.True(reopensOnFile);
+                Assert.Contains("<AuthorizeInfoSrc>AuthorizeInfoFile<", ConfigText(form));
             }
             finally
             {
