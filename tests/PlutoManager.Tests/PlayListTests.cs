@@ -79,6 +79,8 @@ namespace PlutoManager.Tests
             TestSupport.WaitUntil(() => Message.Contains("Lobby (127.0.0.31): received"));
             Assert.Contains("Hall (127.0.0.32): offline, not sent", Message);
             Assert.Null(Manager.GetReceivedPlayFile(Hall));
+            // The hidden window that sent it goes, so the publish button opens a window again.
+            TestSupport.WaitUntil(() => TestSupport.Get<Frm_PlayListPublish>(_form, "_publishFrm") == null);
         }
 
         [Fact]

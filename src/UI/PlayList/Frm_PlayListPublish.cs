@@ -31,7 +31,7 @@ namespace Nova.Pluto.PlutoManager.UI
 
         /// <summary>Raised when the user asks to add a player (there is none to send to).</summary>
         public event ClickToAddClientEventHandler ClickToAddClientEvent;
-        /// <summary>Raised when an export has finished (or was cancelled).</summary>
+        /// <summary>Raised when a send from an editor or an export has finished (or was cancelled).</summary>
         public event EventHandler ExportPublishCompleteEvent;
 
         private readonly string _playListDirectory;
@@ -70,10 +70,17 @@ namespace Nova.Pluto.PlutoManager.UI
         /// <summary>The result text of the last publish (one line a player).</summary>
         public string LastPublishResult { get; private set; }
 
-        /// <summary>Sends a playlist from an editor to the chosen online, authorized players.</summary>
+        /// <summary>
+        /// Sends a playlist from an editor to the chosen online, authorized players, then raises
+        /// ExportPublishCompleteEvent.
+        /// </summary>
         public void OnLineSendPlayFile(Form owner, string fileName)
         {
             PublishPlayFile(owner, fileName);
+            if (ExportPublishCompleteEvent != null)
+            {
+                ExportPublishCompleteEvent(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>
