@@ -6,7 +6,7 @@
 //                                        second line: the file name of that version
 //   <server>/<productCode>/<file name>  the file itself, saved as DownLoadSaveFolder\<file name>
 // The program's version is the one given, else Application.ProductVersion (without a "+build" or
-// "-tag" suffix).
+// "-tag" suffix). Missing version parts count as 0 on both sides (1.0.0 is 1.0.0.0).
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -122,6 +122,11 @@ namespace Nova.Updater
             return Version.TryParse(Application.ProductVersion.Split('+', '-')[0], out version) ? version : new Version(0, 0);
         }
 
+        private static Version FourParts(Version version)
+        {
+            return new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0));
+        }
+
         private void CheckVersion()
         {
             if (_client.IsBusy)
@@ -172,7 +177,7 @@ namespace Nova.Updater
                 return;
             }
             _fileName = Path.GetFileName(lines[1].Trim());
-            if (newest > _curVersion)
+            if (FourParts(newest) > FourParts(_curVersion))
             {
                 SetStatus("NewVersionFound", "A newer version {0} is available (this is version {1}).", newest, _curVersion);
                 _download.Enabled = true;

@@ -127,8 +127,10 @@ namespace PlutoManager.Tests
         {
             RunWithMainWindow(form =>
             {
+                // The program's own version with its missing parts written as 0 is not newer.
+                Version own = Version.Parse(Application.ProductVersion.Split('+', '-')[0]);
                 string current;
-                using (new UpdateServer("0.0.0.1\nold.zip", new byte[1], 0))
+                using (new UpdateServer(own + (own.Revision < 0 ? ".0" : "") + "\nold.zip", new byte[1], 0))
                 {
                     current = CheckOnce(form, null);
                 }
