@@ -50,10 +50,10 @@ namespace Nova.Pluto.PlutoManager.UI
             radioButton_Segment = new RadioButton { Name = "radioButton_Segment", Text = "整个网段", Location = new Point(220, 10), AutoSize = true };
             textBox_BeginIP = new TextBox { Name = "textBox_BeginIP", Location = new Point(120, 42), Width = 200 };
             textBox_EndIP = new TextBox { Name = "textBox_EndIP", Location = new Point(120, 72), Width = 200 };
-            comboBox_Group = new ComboBox { Name = "comboBox_Group", Location = new Point(120, 102), Width = 200, DropDownStyle = ComboBoxStyle.DropDownList };
+            comboBox_Group = new ComboBox { Name = "comboBox_Group", Location = new Point(120, 102), Width = 200, DropDownStyle = ComboBoxStyle.DropDownList, ItemHeight = 18 };
             checkBox_AutoModifyIP = new CheckBox { Name = "checkBox_AutoModifyIP", Text = "终端自动修改IP", Location = new Point(12, 136), AutoSize = true };
-            Button okButton = new Button { Name = "button_OK", Text = "确定", Location = new Point(160, 190) };
-            Button cancelButton = new Button { Name = "button_Cancel", Text = "取消", Location = new Point(245, 190), DialogResult = DialogResult.Cancel };
+            Button okButton = new Button { Name = "button_OK", Text = "确定", Location = new Point(160, 190), Size = new Size(80, 25) };
+            Button cancelButton = new Button { Name = "button_Cancel", Text = "取消", Location = new Point(245, 190), Size = new Size(80, 25), DialogResult = DialogResult.Cancel };
             okButton.Click += (s, e) => Confirm();
             AcceptButton = okButton;
             CancelButton = cancelButton;

@@ -79,9 +79,9 @@ namespace Nova.Pluto.PlutoManager.UI
             };
             listView_Client.Columns.Add("名称", 240);
             listView_Client.Columns.Add("IP", 200);
-            comboBox_Sort = new ComboBox { Name = "comboBox_Sort", DropDownStyle = ComboBoxStyle.DropDownList, Width = 120 };
+            comboBox_Sort = new ComboBox { Name = "comboBox_Sort", DropDownStyle = ComboBoxStyle.DropDownList, Width = 120, ItemHeight = 18 };
             comboBox_Sort.SelectedIndexChanged += (s, e) => ChangeGroupSortType();
-            comboBox_MoveTo = new ComboBox { Name = "comboBox_MoveTo", DropDownStyle = ComboBoxStyle.DropDownList, Width = 120 };
+            comboBox_MoveTo = new ComboBox { Name = "comboBox_MoveTo", DropDownStyle = ComboBoxStyle.DropDownList, Width = 120, ItemHeight = 18 };
             textBox_GroupName = new TextBox { Name = "textBox_GroupName", Width = 120 };
 
             FlowLayoutPanel row1 = new FlowLayoutPanel { Location = new Point(8, 344), Size = new Size(630, 30) };
