@@ -54,6 +54,7 @@ namespace Nova.Pluto.SDK
                 if (player != null)
                 {
                     player.IPParam = ipParam;
+                    _manager.SaveState();
                 }
                 _manager.Post(() => SetSystemIPConfingEvent?.Invoke(this, new OperateResultArgs(player != null, cause)));
             });

@@ -3,8 +3,11 @@
 // by the environment variable PLUTO_PLAYERS, else "players.txt" beside the executable; one player a
 // line, '#' starts a comment line:  IP,MAC,Name,ScreenWidth,ScreenHeight,ConnectKey,TCP|UDP
 // A TCP player really connects (TCP) to the server's command port when asked; a UDP player only
-// reports itself. Every answer is raised as an event on the manager's own event thread, in the order
-// the players gave them; each command a player receives is written as one line to standard output.
+// reports itself. A player keeps its changed state (name, IP settings, having connected) in a state
+// file beside the players file (players.state.xml for players.txt), written when it changes and read
+// with the players; the players file is their factory state. Every answer is raised as an event on
+// the manager's own event thread, in the order the players gave them; each command a player
+// receives is written as one line to standard output.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -13,6 +16,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 
 namespace Nova.Pluto.SDK
 {
@@ -28,11 +32,12 @@ namespace Nova.Pluto.SDK
         public const string BroadcastAddress = "255.255.255.255";
 
         /// <summary>
-        /// Loads the players file and starts the event thread.
+        /// Loads the players file and their state file, and starts the event thread.
         /// </summary>
         public PlutoSystemManager()
         {
             _players = LoadPlayers();
+            LoadState();
             Thread eventThread = new Thread(EventProc);
             eventThread.IsBackground = true;
             eventThread.Start();
@@ -183,6 +188,7 @@ namespace Nova.Pluto.SDK
                 if (player != null)
                 {
                     player.Info.Name = name;
+                    SaveState();
                 }
                 Post(() => SetSystemNameEvent?.Invoke(this, new OperateResultArgs(player != null, cause)));
             });
@@ -210,6 +216,7 @@ namespace Nova.Pluto.SDK
                 if (player != null)
                 {
                     player.IPParam = CopyIP(ipParam);
+                    SaveState();
                 }
                 Post(() => UDPSetClientIPEvent?.Invoke(this, new UDPOperateResultArgs(player != null, cause)));
             });
@@ -377,9 +384,57 @@ namespace Nova.Pluto.SDK
         }
 
         /// <summary>
-        /// Reads the players file.
+        /// Writes the state of every player to the state file. Call under the lock.
         /// </summary>
-        private static List<Player> LoadPlayers()
+        internal void SaveState()
+        {
+            XElement root = new XElement("Players");
+            foreach (Player player in _players)
+            {
+                root.Add(new XElement("Player",
+                    new XAttribute("MAC", player.Info.MAC),
+                    new XAttribute("Name", player.Info.Name),
+                    new XAttribute("WasConnected", player.WasConnected),
+                    new XAttribute("EnableDHCP", player.IPParam.EnableDHCP),
+                    new XAttribute("IP", player.IPParam.IP),
+                    new XAttribute("SubnetMask", player.IPParam.SubnetMask),
+                    new XAttribute("Gateway", player.IPParam.Gateway),
+                    new XAttribute("DNS", player.IPParam.DNS)));
+            }
+            root.Save(_stateFile);
+        }
+
+        /// <summary>
+        /// Gives the players the state kept in the state file, if there is one; a field the file
+        /// does not hold keeps its value from the players file.
+        /// </summary>
+        private void LoadState()
+        {
+            if (!File.Exists(_stateFile))
+            {
+                return;
+            }
+            foreach (XElement element in XElement.Load(_stateFile).Elements("Player"))
+            {
+                Player player = Find((string)element.Attribute("MAC"));
+                if (player == null)
+                {
+                    continue;
+                }
+                player.Info.Name = (string)element.Attribute("Name") ?? player.Info.Name;
+                player.WasConnected = (bool?)element.Attribute("WasConnected") ?? player.WasConnected;
+                player.IPParam.EnableDHCP = (bool?)element.Attribute("EnableDHCP") ?? player.IPParam.EnableDHCP;
+                player.IPParam.IP = (string)element.Attribute("IP") ?? player.IPParam.IP;
+                player.IPParam.SubnetMask = (string)element.Attribute("SubnetMask") ?? player.IPParam.SubnetMask;
+                player.IPParam.Gateway = (string)element.Attribute("Gateway") ?? player.IPParam.Gateway;
+                player.IPParam.DNS = (string)element.Attribute("DNS") ?? player.IPParam.DNS;
+            }
+        }
+
+        /// <summary>
+        /// Reads the players file; the state file is named after it.
+        /// </summary>
+        private List<Player> LoadPlayers()
         {
             List<Player> players = new List<Player>();
             string file = Environment.GetEnvironmentVariable("PLUTO_PLAYERS");
@@ -387,6 +442,7 @@ namespace Nova.Pluto.SDK
             {
                 file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "players.txt");
             }
+            _stateFile = Path.ChangeExtension(file, ".state.xml");
             if (!File.Exists(file))
             {
                 return players;
@@ -455,6 +511,7 @@ namespace Nova.Pluto.SDK
                     player.Connecting = false;
                     player.Connected = true;
                     player.WasConnected = true;
+                    SaveState();
                     PlutoSystemInfo info = (PlutoSystemInfo)player.Info.Clone();
                     string tag = player.Tag;
                     Post(() => SystemConnectChangedEvent?.Invoke(this, new SystemConnectChangedArgs(info, true, tag)));
@@ -515,5 +572,6 @@ namespace Nova.Pluto.SDK
         private readonly List<TcpListener> _listeners = new List<TcpListener>();
         private readonly BlockingCollection<Action> _events = new BlockingCollection<Action>();
         private bool _started;
+        private string _stateFile;
     }
 }

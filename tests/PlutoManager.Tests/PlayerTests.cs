@@ -20,7 +20,7 @@ namespace PlutoManager.Tests
         private const string Door = "00-11-22-33-44-23";
         private const string Stage = "00-11-22-33-44-24";
 
-        private readonly FormMain _form;
+        private FormMain _form;
         private readonly StringWriter _stdout = new StringWriter();
         private readonly TextWriter _oldStdout = Console.Out;
 
@@ -204,6 +204,22 @@ namespace PlutoManager.Tests
             TestSupport.WaitUntil(() => messages.Count == 1);
             Assert.Equal(NetWorkResult.SystemNotReachable, NetResult);
             Assert.Equal("Door", Clients[Door].ClientInfo.SystemInfo.Name);
+        }
+
+        [Fact]
+        public void PlayersKeepTheirNameAndConnectAgainWhenTheProgramStartsAgain()
+        {
+            List<string> messages = AnswerMessages();
+            System.Threading.ThreadPool.QueueUserWorkItem(s => TestSupport.Call(_form, "RenameClient", Lobby, "Lobby Two"));
+            TestSupport.WaitUntil(() => messages.Count == 1);
+
+            // A new window reads the players' state: the TCP players connect by themselves (not
+            // authorized, the password was set in the old window only), the renamed one by its new name.
+            TestSupport.StopMainWindow(_form);
+            _form = TestSupport.StartMainWindow();
+            TestSupport.WaitUntil(() => Status(Lobby) == ClientStatusType.NotAuthorize && Status(Stage) == ClientStatusType.NotAuthorize);
+            Assert.Equal("Lobby Two", Clients[Lobby].ClientInfo.SystemInfo.Name);
+            Assert.Equal(ClientStatusType.OffLine, Status(Door));
         }
 
         [Fact]
