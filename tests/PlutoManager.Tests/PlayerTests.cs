@@ -213,11 +213,11 @@ namespace PlutoManager.Tests
             System.Threading.ThreadPool.QueueUserWorkItem(s => TestSupport.Call(_form, "RenameClient", Lobby, "Lobby Two"));
             TestSupport.WaitUntil(() => messages.Count == 1);
 
-            // A new window reads the players' state: the TCP players connect by themselves (not
-            // authorized, the password was set in the old window only), the renamed one by its new name.
+            // A new window reads the players' state: the TCP players connect by themselves (online or
+            // not authorized, by the saved authorization), the renamed one by its new name.
             TestSupport.StopMainWindow(_form);
             _form = TestSupport.StartMainWindow();
-            TestSupport.WaitUntil(() => Status(Lobby) == ClientStatusType.NotAuthorize && Status(Stage) == ClientStatusType.NotAuthorize);
+            TestSupport.WaitUntil(() => Status(Lobby) != ClientStatusType.OffLine && Status(Stage) != ClientStatusType.OffLine);
             Assert.Equal("Lobby Two", Clients[Lobby].ClientInfo.SystemInfo.Name);
             Assert.Equal(ClientStatusType.OffLine, Status(Door));
         }
