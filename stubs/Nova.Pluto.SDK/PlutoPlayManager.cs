@@ -1,5 +1,5 @@
 // Stand-in for the play manager of the player SDK (Nova.Pluto.SDK): sends playlist files to the
-// simulated players of PlutoSystemManager.
+// simulated players of PlutoSystemManager, and tells them whether to play in sync.
 //
 // Use (for the playlist windows):
 //   OperateFailureCause cause;
@@ -56,6 +56,19 @@ namespace Nova.Pluto.SDK
             });
             failureCause = result;
             return received;
+        }
+
+        /// <summary>Answer to SetSyncPlay.</summary>
+        public event OperateResultEventHandler SetSyncPlayEvent;
+
+        /// <summary>
+        /// Tells a connected player whether to play in sync with the others (SetSyncPlayEvent).
+        /// False when the server is not started.
+        /// </summary>
+        public bool SetSyncPlay(string mac, bool isSyncPlay)
+        {
+            return _manager.SendModuleCommand(this, mac, "SetSyncPlay " + isSyncPlay,
+                player => player.IsSyncPlay = isSyncPlay, () => SetSyncPlayEvent);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stand-in for the remote control of the player SDK (Nova.Pluto.SDK): TCP commands to connected
-// players (IP settings, restart, clock), answered by the simulated players of PlutoSystemManager
+// players (IP settings, restart, clock, upgrade, font library, time zone, language), answered by the simulated players of PlutoSystemManager
 // through events on the manager's event thread.
 using System;
 
@@ -28,6 +28,14 @@ namespace Nova.Pluto.SDK
         public event OperateResultEventHandler RestartPlutoClientSoftwareEvent;
         /// <summary>Answer to SetSystemTimeByPeriod.</summary>
         public event OperateResultEventHandler PeriodSetSysTimeEvent;
+        /// <summary>Answer to UpgradePlutoSystem.</summary>
+        public event OperateResultEventHandler UpgradePlutoSystemEvent;
+        /// <summary>Answer to UpdateFontLibrary.</summary>
+        public event OperateResultEventHandler UpdateFontLibraryEvent;
+        /// <summary>Answer to SetPlutoSystemTimeArea.</summary>
+        public event OperateResultEventHandler SetSystemTimeAreaEvent;
+        /// <summary>Answer to SetPlutoSystemLanguage.</summary>
+        public event OperateResultEventHandler SetSystemLanguageEvent;
 
         /// <summary>
         /// Reads the IP settings of a connected player (GetSystemIPConfigEvent). False when the
@@ -89,6 +97,56 @@ namespace Nova.Pluto.SDK
                 }
                 _manager.Post(() => PeriodSetSysTimeEvent?.Invoke(this, new OperateResultArgs(player != null, cause)));
             });
+        }
+
+        /// <summary>
+        /// Sends a connected player an upgrade file of its software, or of its operating system
+        /// (UpgradePlutoSystemEvent); the player keeps the file it was sent.
+        /// </summary>
+        public bool UpgradePlutoSystem(string mac, bool isOSUpgrade, string upgradeFile)
+        {
+            return _manager.SendModuleCommand(this, mac, "UpgradePlutoSystem " + (isOSUpgrade ? "OS " : "Software ") + upgradeFile, player =>
+            {
+                if (isOSUpgrade)
+                {
+                    player.OSFile = upgradeFile;
+                }
+                else
+                {
+                    player.SoftwareFile = upgradeFile;
+                }
+            }, () => UpgradePlutoSystemEvent);
+        }
+
+        /// <summary>
+        /// Sends a connected player a font library file, which becomes its font library
+        /// (UpdateFontLibraryEvent).
+        /// </summary>
+        public bool UpdateFontLibrary(string mac, string fontFile)
+        {
+            return _manager.SendModuleCommand(this, mac, "UpdateFontLibrary " + fontFile,
+                player => player.FontFile = fontFile, () => UpdateFontLibraryEvent);
+        }
+
+        /// <summary>
+        /// Sets the time zone and time source of a connected player (SetSystemTimeAreaEvent).
+        /// </summary>
+        public bool SetPlutoSystemTimeArea(string mac, TimeSourceType timeSource, PlutoTimeZoneInfo timeZone)
+        {
+            return _manager.SendModuleCommand(this, mac, "SetPlutoSystemTimeArea " + timeZone.Id + " " + timeSource, player =>
+            {
+                player.TimeZone = timeZone.Id;
+                player.TimeSource = timeSource;
+            }, () => SetSystemTimeAreaEvent);
+        }
+
+        /// <summary>
+        /// Sets the language (culture key) of a connected player (SetSystemLanguageEvent).
+        /// </summary>
+        public bool SetPlutoSystemLanguage(string mac, string langKey)
+        {
+            return _manager.SendModuleCommand(this, mac, "SetPlutoSystemLanguage " + langKey,
+                player => player.Language = langKey, () => SetSystemLanguageEvent);
         }
 
         private readonly PlutoSystemManager _manager;

@@ -260,6 +260,23 @@ namespace Nova.Pluto.SDK
         }
 
         /// <summary>
+        /// Delivers a module window's command over TCP: the player carries it out (apply) and its
+        /// answer, naming the MAC, is raised through the handler that <paramref name="handler"/>
+        /// reads then. False when the server is not started.
+        /// </summary>
+        internal bool SendModuleCommand(object sender, string mac, string command, Action<Player> apply, Func<OperateResultEventHandler> handler)
+        {
+            return Send(mac, true, command, (player, cause) =>
+            {
+                if (player != null)
+                {
+                    apply(player);
+                }
+                Post(() => handler()?.Invoke(sender, new OperateResultArgs(player != null, cause, mac)));
+            });
+        }
+
+        /// <summary>
         /// Queues an event to be raised on the event thread.
         /// </summary>
         internal void Post(Action raise)
@@ -506,6 +523,13 @@ namespace Nova.Pluto.SDK
             public string Tag;
             public DateTime Clock;
             public string PlayFile;
+            public string SoftwareFile;
+            public string OSFile;
+            public string FontFile;
+            public string TimeZone;
+            public TimeSourceType TimeSource;
+            public bool IsSyncPlay;
+            public string Language;
         }
 
         #endregion

@@ -112,17 +112,21 @@ namespace Nova.Pluto.SDK
     /// <summary>Result of a TCP command.</summary>
     public class OperateResultArgs : EventArgs
     {
-        /// <summary>Creates the result.</summary>
-        public OperateResultArgs(bool result, OperateFailureCause failureCause)
+        /// <summary>Creates the result (mac: the player that answers, for the module commands).</summary>
+        public OperateResultArgs(bool result, OperateFailureCause failureCause, string mac = null)
         {
             Result = result;
             FailureCause = failureCause;
+            MAC = mac;
         }
 
         /// <summary>True when the player carried the command out.</summary>
         public bool Result { get; private set; }
         /// <summary>Why it failed.</summary>
         public OperateFailureCause FailureCause { get; private set; }
+        /// <summary>MAC the command was sent to, for the module commands sent to several players
+        /// at once (upgrade, font library, time zone, sync play, language); null for the others.</summary>
+        public string MAC { get; private set; }
     }
 
     /// <summary>Handler of a TCP command result.</summary>
