@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Nova.Pluto.PlutoManager;
@@ -13,25 +14,29 @@ namespace PlutoManager.Tests
     /// <summary>
     /// Issue 8: the module windows (client control, time sync, play management, online upgrade,
     /// fonts, languages) opened from the main window's menu, each listing the players, saving its
-    /// change through FormMain's handler and handing its refresh to the connect run.
+    /// change through FormMain's handler and handing its refresh to the connect run. Issue 15: each
+    /// but the time sync sends its command to the selected online, authorized players.
     /// </summary>
     public class ModuleTests : IDisposable
     {
         private const string Lobby = "00-11-22-33-44-21";
         private const string Hall = "00-11-22-33-44-22";
+        private const string Guest = "00-11-22-33-44-23";
 
         private readonly FormMain _form;
 
-        /// <summary>Starts the main window with two authorized TCP players, both connected.</summary>
+        /// <summary>Starts the main window with two authorized TCP players and one not authorized, all connected.</summary>
         public ModuleTests()
         {
             TestSupport.WritePlayers(
                 "127.0.0.21," + Lobby + ",Lobby,1920,1080,KEY1,TCP",
-                "127.0.0.22," + Hall + ",Hall,1920,1080,KEY1,TCP");
+                "127.0.0.22," + Hall + ",Hall,1920,1080,KEY1,TCP",
+                "127.0.0.23," + Guest + ",Guest,1920,1080,KEY9,TCP");
             _form = TestSupport.StartMainWindow();
             TestSupport.Set(_form, "_curAuthorizeInfo", new AuthorizeInfo { IsGetInfoSucceed = true, Password = "KEY1" });
             TestSupport.Get<PlutoSystemManager>(_form, "_plutoSystemManager").ConnectSystemByIP(PlutoSystemManager.BroadcastAddress, "test");
-            TestSupport.WaitUntil(() => new[] { Lobby, Hall }.All(mac => Clients.ContainsKey(mac) && Clients[mac].StatusType == ClientStatusType.OnLine));
+            TestSupport.WaitUntil(() => new[] { Lobby, Hall }.All(mac => Clients.ContainsKey(mac) && Clients[mac].StatusType == ClientStatusType.OnLine)
+                && Clients.ContainsKey(Guest) && Clients[Guest].StatusType == ClientStatusType.NotAuthorize);
         }
 
         public void Dispose()
@@ -40,7 +45,7 @@ namespace PlutoManager.Tests
         }
 
         [Fact]
-        public void ClientControlSavesTimeZoneAndSource()
+        public void ClientControlSavesTimeZoneAndSourceAndSetsThemOnTheSelectedAuthorizedPlayers()
         {
             Frm_ClientControl frm = Open<Frm_ClientControl>("ToolStripMenuItem_ClientControl_Click", "_clientControlFrm");
             // Values other than the saved ones, so that a saved config of an earlier run cannot pass.
@@ -48,11 +53,19 @@ namespace PlutoManager.Tests
             zones.SelectedIndex = (zones.SelectedIndex + 1) % zones.Items.Count;
             ComboBox source = TestSupport.Get<ComboBox>(frm, "comboBox_TimeSource");
             source.SelectedIndex = 1 - source.SelectedIndex;
+            Select(frm, Lobby, Hall, Guest);
             Click(frm, "button_Apply");
 
             PlutoManagerConfigInfo saved = SavedConfig();
             Assert.Equal((TimeSourceType)source.SelectedIndex, saved.ClientTimeSource);
             Assert.Equal(((TimeZoneInfo)zones.SelectedItem).Id, saved.ClientTimeZone.Id);
+            Assert.Equal(saved.ClientTimeZone.Id, Sent<string>(Hall, "TimeZone"));
+            Assert.Equal(saved.ClientTimeSource, Sent<TimeSourceType>(Lobby, "TimeSource"));
+            // The player that is not authorized is sent nothing and reported so; the others answer.
+            Assert.Null(Sent<string>(Guest, "TimeZone"));
+            string ok = (string)TestSupport.Call(frm, "GetText", "SendSucceed", "成功");
+            TestSupport.WaitUntil(() => ResultLines(frm).Contains("Lobby (127.0.0.21): " + ok) && ResultLines(frm).Contains("Hall (127.0.0.22): " + ok));
+            Assert.Contains("Guest (127.0.0.23): " + TestSupport.Call(frm, "GetText", "NotAuthorizeNotSent", "未授权,未发送"), ResultLines(frm));
             RefreshReachesConnect(frm);
         }
 
@@ -87,23 +100,28 @@ namespace PlutoManager.Tests
         }
 
         [Fact]
-        public void PlayManagementSavesWhichPlayersPlayInSync()
+        public void PlayManagementSavesAndTellsWhichPlayersPlayInSync()
         {
             Frm_PlayManagement frm = Open<Frm_PlayManagement>("ToolStripMenuItem_PlayManagement_Click", "_playManagement");
             bool hall = !Item(frm, Hall).Checked;
             Item(frm, Hall).Checked = hall;
             Item(frm, Lobby).Checked = !hall;
+            Select(frm, Lobby, Hall);
             Click(frm, "button_ApplySyncPlay");
             Assert.Equal(hall, SavedClients()[Hall].ClientInfo.IsSyncPlay);
             Assert.Equal(!hall, SavedClients()[Lobby].ClientInfo.IsSyncPlay);
+            Assert.Equal(hall, Sent<bool>(Hall, "IsSyncPlay"));
+            Assert.Equal(!hall, Sent<bool>(Lobby, "IsSyncPlay"));
             RefreshReachesConnect(frm);
         }
 
         [Fact]
-        public void OnlineUpgradeSavesEachUpgradeFile()
+        public void OnlineUpgradeSavesAndSendsEachUpgradeFile()
         {
             Frm_OnlineUpgrade frm = Open<Frm_OnlineUpgrade>("ToolStripMenuItem_Upgrade_Click", "_upgradeClient");
             string software = "/tmp/" + Guid.NewGuid().ToString("N") + ".pkg", os = "/tmp/" + Guid.NewGuid().ToString("N") + ".img";
+            File.WriteAllText(software, "");
+            File.WriteAllText(os, "");
             TestSupport.Call(frm, "SetUpgradeFile", UpgradeType.UpgradeSoftware, software);
             TestSupport.Call(frm, "SetUpgradeFile", UpgradeType.UpgradeOSProduct, os);
             Assert.Equal(software, SavedConfig().UpgradeClientSoftwarePath);
@@ -111,16 +129,26 @@ namespace PlutoManager.Tests
             // A cancelled file choice changes nothing.
             TestSupport.Call(frm, "SetUpgradeFile", UpgradeType.UpgradeOSProduct, null);
             Assert.Equal(os, SavedConfig().UpgradeClientOSPath);
+            Select(frm, Lobby, Hall);
+            Click(frm, "button_UpgradeSoftware");
+            Click(frm, "button_UpgradeOS");
+            Assert.Equal(software, Sent<string>(Hall, "SoftwareFile"));
+            Assert.Equal(os, Sent<string>(Lobby, "OSFile"));
             RefreshReachesConnect(frm);
         }
 
         [Fact]
-        public void FontManagementSavesTheFontFileAndClosesWhenAnotherModuleOpens()
+        public void FontManagementSavesAndSendsTheFontFileAndClosesWhenAnotherModuleOpens()
         {
             Frm_FontManagement frm = Open<Frm_FontManagement>("ToolStripMenuItem_FontManagement_Click", "_fontManagementFrm");
             string fonts = "/tmp/" + Guid.NewGuid().ToString("N") + ".zip";
+            File.WriteAllText(fonts, "");
             TestSupport.Call(frm, "SetFontFile", fonts);
             Assert.Equal(fonts, SavedConfig().UpdateFontLibFilePath);
+            Select(frm, Lobby, Hall);
+            Click(frm, "button_UpdateFont");
+            Assert.Equal(fonts, Sent<string>(Lobby, "FontFile"));
+            Assert.Equal(fonts, Sent<string>(Hall, "FontFile"));
             RefreshReachesConnect(frm);
 
             Open<Frm_LangManagement>("ToolStripMenuItem_LangManagement_Click", "_langManagementFrm");
@@ -129,12 +157,18 @@ namespace PlutoManager.Tests
         }
 
         [Fact]
-        public void LangManagementShowsTheLanguagesWithTheCurrentOne()
+        public void LangManagementShowsTheLanguagesWithTheCurrentOneAndSetsTheChosenOneOnThePlayers()
         {
             Frm_LangManagement frm = Open<Frm_LangManagement>("ToolStripMenuItem_LangManagement_Click", "_langManagementFrm");
             ListBox langs = TestSupport.Get<ListBox>(frm, "listBox_Lang");
             Assert.Equal(TestSupport.Get<Dictionary<string, string>>(_form, "_allLangKeyNameDic").Count, langs.Items.Count);
             Assert.Equal(TestSupport.Get<string>(_form, "_curLangName"), langs.SelectedItem);
+            langs.SelectedIndex = 1 - langs.SelectedIndex;
+            Select(frm, Lobby, Hall);
+            Click(frm, "button_SetLang");
+            string key = TestSupport.Get<Dictionary<string, string>>(_form, "_allLangKeyNameDic").First(l => l.Value == (string)langs.SelectedItem).Key;
+            Assert.Equal(key, Sent<string>(Lobby, "Language"));
+            Assert.Equal(key, Sent<string>(Hall, "Language"));
             RefreshReachesConnect(frm);
         }
 
@@ -164,12 +198,23 @@ namespace PlutoManager.Tests
             return TestSupport.Get<ListView>(frm, "listView_Client").Items.Cast<ListViewItem>().First(i => (string)i.Tag == mac);
         }
 
-        private static void Select(Form frm, string mac)
+        private static void Select(Form frm, params string[] macs)
         {
             foreach (ListViewItem item in TestSupport.Get<ListView>(frm, "listView_Client").Items)
             {
-                item.Selected = (string)item.Tag == mac;
+                item.Selected = macs.Contains((string)item.Tag);
             }
+        }
+
+        private static string[] ResultLines(Form frm)
+        {
+            return TestSupport.Find<TextBox>(frm, "textBox_Result").Text.Replace("\r", "").Split('\n');
+        }
+
+        /// <summary>A field of the player stand-in's state of a player: what the commands set.</summary>
+        private T Sent<T>(string mac, string field)
+        {
+            return TestSupport.Get<T>(TestSupport.Call(TestSupport.Get<PlutoSystemManager>(_form, "_plutoSystemManager"), "Find", mac), field);
         }
 
         private static void Click(Form frm, string button)

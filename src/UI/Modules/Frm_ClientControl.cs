@@ -7,7 +7,8 @@ using Nova.Pluto.SDK;
 namespace Nova.Pluto.PlutoManager.UI
 {
     /// <summary>
-    /// Client control window: the players, and the time zone and time source they are to use.
+    /// Client control window: the players, and the time zone and time source they are to use, set
+    /// on the selected players when applied.
     /// </summary>
     public class Frm_ClientControl : Frm_ModuleBase
     {
@@ -16,6 +17,7 @@ namespace Nova.Pluto.PlutoManager.UI
 
         private ComboBox comboBox_TimeZone;
         private ComboBox comboBox_TimeSource;
+        private readonly PlutoRemoteControl _remoteControl;
 
         /// <summary>
         /// Builds the window showing the saved time source and time zone (null zone: this machine's).
@@ -24,6 +26,9 @@ namespace Nova.Pluto.PlutoManager.UI
             TimeSourceType timeSource, PlutoTimeZoneInfo timeZone)
             : base("Frm_ClientControl", "终端控制")
         {
+            _remoteControl = remoteControl;
+            remoteControl.SetSystemTimeAreaEvent += CommandAnswered;
+            FormClosed += (s, e) => remoteControl.SetSystemTimeAreaEvent -= CommandAnswered;
             comboBox_TimeZone = MakeTimeZonePicker(timeZone == null ? TimeZoneInfo.Local.Id : timeZone.Id);
             comboBox_TimeSource = new ComboBox { Name = "comboBox_TimeSource", DropDownStyle = ComboBoxStyle.DropDownList, Width = 100 };
             UpdateItemTexts();
@@ -48,15 +53,20 @@ namespace Nova.Pluto.PlutoManager.UI
             SetTimeSourceTexts(comboBox_TimeSource, GetText("TimeSourceLocal", "本机时间"), GetText("TimeSourceNet", "网络时间"));
         }
 
+        /// <summary>Reports the chosen time source and zone and sets them on the selected players.</summary>
         private void ApplyTimeArea()
         {
             TimeZoneInfo zone = comboBox_TimeZone.SelectedItem as TimeZoneInfo;
+            TimeSourceType source = comboBox_TimeSource.SelectedIndex == 1 ? TimeSourceType.Net : TimeSourceType.Local;
+            PlutoTimeZoneInfo timeZone = zone == null ? null : new PlutoTimeZoneInfo { Id = zone.Id };
             if (TimeAreaTypeChangedEvent != null)
             {
-                TimeSourceType source = comboBox_TimeSource.SelectedIndex == 1 ? TimeSourceType.Net : TimeSourceType.Local;
-                TimeAreaTypeChangedEvent(this, new TimeAreaTypeChangedEventArgs(source,
-                    zone == null ? null : new PlutoTimeZoneInfo { Id = zone.Id }));
+                TimeAreaTypeChangedEvent(this, new TimeAreaTypeChangedEventArgs(source, timeZone));
             }
+            if (timeZone == null)
+                ShowResult(GetText("ChooseTimeZone", "请先选择时区"));
+            else
+                SendToSelectedClients(mac => _remoteControl.SetPlutoSystemTimeArea(mac, source, timeZone));
         }
     }
 }

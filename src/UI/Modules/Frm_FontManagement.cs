@@ -4,7 +4,7 @@ using Nova.Pluto.SDK;
 namespace Nova.Pluto.PlutoManager.UI
 {
     /// <summary>
-    /// Font management window: the players, and the font library file for them.
+    /// Font management window: the players, and the font library file sent to the selected ones.
     /// </summary>
     public class Frm_FontManagement : Frm_ModuleBase
     {
@@ -13,12 +13,15 @@ namespace Nova.Pluto.PlutoManager.UI
 
         private TextBox textBox_FontPath;
 
-        /// <summary>Builds the window showing the saved font library file.</summary>
+        /// <summary>Builds the window showing the saved font library file, sending it through remoteControl.</summary>
         public Frm_FontManagement(PlutoRemoteControl remoteControl, string fontFilePath)
             : base("Frm_FontManagement", "字库管理")
         {
             textBox_FontPath = AddFileRow("label_FontPath", "字库文件:", fontFilePath, "button_FontPath",
-                (s, e) => SetFontFile(BrowseFile()));
+                (s, e) => SetFontFile(BrowseFile()),
+                "button_UpdateFont", "更新字库", (mac, file) => remoteControl.UpdateFontLibrary(mac, file));
+            remoteControl.UpdateFontLibraryEvent += CommandAnswered;
+            FormClosed += (s, e) => remoteControl.UpdateFontLibraryEvent -= CommandAnswered;
         }
 
         /// <summary>Whether the window may close: it keeps nothing unapplied, so always.</summary>

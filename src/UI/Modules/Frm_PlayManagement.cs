@@ -7,17 +7,23 @@ using Nova.Pluto.SDK;
 namespace Nova.Pluto.PlutoManager.UI
 {
     /// <summary>
-    /// Play management window: the players, each with a box that says whether it plays in sync.
+    /// Play management window: the players, each with a box that says whether it plays in sync,
+    /// told to the selected players when applied.
     /// </summary>
     public class Frm_PlayManagement : Frm_ModuleBase
     {
         /// <summary>Raised with the sync-play flag of every player shown, by MAC, when the user applies.</summary>
         public event EventHandler<SysncPlayInfoChangedEventArgs> SyncPlayInfoChangedEvent;
 
+        private readonly PlutoPlayManager _playManager;
+
         /// <summary>Builds the window.</summary>
         public Frm_PlayManagement(PlutoPlayManager playManager)
             : base("Frm_PlayManagement", "播放管理")
         {
+            _playManager = playManager;
+            playManager.SetSyncPlayEvent += CommandAnswered;
+            FormClosed += (s, e) => playManager.SetSyncPlayEvent -= CommandAnswered;
             listView_Client.CheckBoxes = true;
             listView_Client.ItemChecked += (s, e) =>
             {
@@ -42,6 +48,7 @@ namespace Nova.Pluto.PlutoManager.UI
             item.Checked = info.ClientInfo.IsSyncPlay;
         }
 
+        /// <summary>Reports every player's sync-play box and tells the selected players theirs.</summary>
         private void ApplySyncPlay()
         {
             Dictionary<string, bool> syncPlayDic = new Dictionary<string, bool>();
@@ -53,6 +60,7 @@ namespace Nova.Pluto.PlutoManager.UI
             {
                 SyncPlayInfoChangedEvent(this, new SysncPlayInfoChangedEventArgs(syncPlayDic));
             }
+            SendToSelectedClients(mac => _playManager.SetSyncPlay(mac, syncPlayDic[mac]));
         }
     }
 }
