@@ -3,8 +3,8 @@
 // by the environment variable PLUTO_PLAYERS, else "players.txt" beside the executable; one player a
 // line, '#' starts a comment line:  IP,MAC,Name,ScreenWidth,ScreenHeight,ConnectKey,TCP|UDP
 // A TCP player really connects (TCP) to the server's command port when asked; a UDP player only
-// reports itself. A player keeps its changed state (name, IP settings, having connected) in a state
-// file beside the players file (players.state.xml for players.txt), written when it changes and read
+// reports itself. A player keeps its changed state (name, IP settings, having connected, what the
+// module windows set) in a state file beside the players file (players.state.xml for players.txt), written when it changes and read
 // with the players; the players file is their factory state. Every answer is raised as an event on
 // the manager's own event thread, in the order the players gave them; each command a player
 // receives is written as one line to standard output.
@@ -278,6 +278,7 @@ namespace Nova.Pluto.SDK
                 if (player != null)
                 {
                     apply(player);
+                    SaveState();
                 }
                 Post(() => handler()?.Invoke(sender, new OperateResultArgs(player != null, cause, mac)));
             });
@@ -416,9 +417,25 @@ namespace Nova.Pluto.SDK
                     new XAttribute("IP", player.IPParam.IP),
                     new XAttribute("SubnetMask", player.IPParam.SubnetMask),
                     new XAttribute("Gateway", player.IPParam.Gateway),
-                    new XAttribute("DNS", player.IPParam.DNS)));
+                    new XAttribute("DNS", player.IPParam.DNS),
+                    StateAttribute("SoftwareFile", player.SoftwareFile),
+                    StateAttribute("OSFile", player.OSFile),
+                    StateAttribute("FontFile", player.FontFile),
+                    StateAttribute("TimeZone", player.TimeZone),
+                    new XAttribute("TimeSource", (int)player.TimeSource),
+                    new XAttribute("IsSyncPlay", player.IsSyncPlay),
+                    StateAttribute("Language", player.Language)));
             }
             root.Save(_stateFile);
+        }
+
+        /// <summary>
+        /// An attribute of the state file for a state that a player may not have been given yet
+        /// (none when the value is null).
+        /// </summary>
+        private static XAttribute StateAttribute(string name, string value)
+        {
+            return value == null ? null : new XAttribute(name, value);
         }
 
         /// <summary>
@@ -445,6 +462,13 @@ namespace Nova.Pluto.SDK
                 player.IPParam.SubnetMask = (string)element.Attribute("SubnetMask") ?? player.IPParam.SubnetMask;
                 player.IPParam.Gateway = (string)element.Attribute("Gateway") ?? player.IPParam.Gateway;
                 player.IPParam.DNS = (string)element.Attribute("DNS") ?? player.IPParam.DNS;
+                player.SoftwareFile = (string)element.Attribute("SoftwareFile") ?? player.SoftwareFile;
+                player.OSFile = (string)element.Attribute("OSFile") ?? player.OSFile;
+                player.FontFile = (string)element.Attribute("FontFile") ?? player.FontFile;
+                player.TimeZone = (string)element.Attribute("TimeZone") ?? player.TimeZone;
+                player.TimeSource = (TimeSourceType)((int?)element.Attribute("TimeSource") ?? (int)player.TimeSource);
+                player.IsSyncPlay = (bool?)element.Attribute("IsSyncPlay") ?? player.IsSyncPlay;
+                player.Language = (string)element.Attribute("Language") ?? player.Language;
             }
         }
 
