@@ -30,7 +30,7 @@ namespace Nova.Pluto.PlutoManager.UI
             remoteControl.SetSystemTimeAreaEvent += CommandAnswered;
             FormClosed += (s, e) => remoteControl.SetSystemTimeAreaEvent -= CommandAnswered;
             comboBox_TimeZone = MakeTimeZonePicker(timeZone == null ? TimeZoneInfo.Local.Id : timeZone.Id);
-            comboBox_TimeSource = new ComboBox { Name = "comboBox_TimeSource", DropDownStyle = ComboBoxStyle.DropDownList, Width = 100 };
+            comboBox_TimeSource = new ComboBox { Name = "comboBox_TimeSource", DropDownStyle = ComboBoxStyle.DropDownList, Width = 100, ItemHeight = 18 };
             UpdateItemTexts();
             comboBox_TimeSource.SelectedIndex = timeSource == TimeSourceType.Net ? 1 : 0;
             panel_Operate.Controls.Add(MakeLabel("label_TimeZone", "时区:"));

@@ -35,8 +35,8 @@ namespace Nova.Pluto.PlutoManager.UI
             numericUpDown_Interval = new NumericUpDown { Name = "numericUpDown_Interval", Minimum = 1, Maximum = 10080, Width = 70 };
             numericUpDown_Interval.Value = Math.Min(10080, Math.Max(1, info.CorrectTimeInterval / MinuteMs));
             comboBox_TimeZone = MakeTimeZonePicker(info.TimeAreaName == "" ? TimeZoneInfo.Local.Id : info.TimeAreaName);
-            comboBox_TimeSource = new ComboBox { Name = "comboBox_TimeSource", DropDownStyle = ComboBoxStyle.DropDownList, Width = 100 };
-            comboBox_Mode = new ComboBox { Name = "comboBox_Mode", DropDownStyle = ComboBoxStyle.DropDownList, Width = 100 };
+            comboBox_TimeSource = new ComboBox { Name = "comboBox_TimeSource", DropDownStyle = ComboBoxStyle.DropDownList, Width = 100, ItemHeight = 18 };
+            comboBox_Mode = new ComboBox { Name = "comboBox_Mode", DropDownStyle = ComboBoxStyle.DropDownList, Width = 100, ItemHeight = 18 };
             UpdateItemTexts();
             comboBox_TimeSource.SelectedIndex = info.CorrectTimeSource == TimeSourceType.Net ? 1 : 0;
             comboBox_Mode.SelectedIndex = 1;
