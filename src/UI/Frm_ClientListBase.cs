@@ -105,6 +105,24 @@ namespace Nova.Pluto.PlutoManager.UI
             return UpdateLanguageInfo.GetLangControlText(_langTable, key, defaultText);
         }
 
+        /// <summary>
+        /// Why a player is sent nothing (not authorized, or offline); null when it is online and
+        /// authorized.
+        /// </summary>
+        protected string GetNotSentText(ClientStatusInfo info)
+        {
+            if (info.StatusType == ClientStatusType.OnLine)
+                return null;
+            return info.StatusType == ClientStatusType.NotAuthorize ? GetText("NotAuthorizeNotSent", "未授权,未发送")
+                : GetText("OffLineNotSent", "离线,未发送");
+        }
+
+        /// <summary>The start of a player's result line: "name (IP): ".</summary>
+        protected static string DescribeClient(ClientStatusInfo info)
+        {
+            return info.ClientInfo.SystemInfo.Name + " (" + info.ClientInfo.SystemInfo.IP + "): ";
+        }
+
         /// <summary>A row of a players list: name, IP, the MAC as tag and the status icon (added to the list's images on first use).</summary>
         internal static ListViewItem MakeClientItem(ListView listView, ClientStatusInfo info)
         {

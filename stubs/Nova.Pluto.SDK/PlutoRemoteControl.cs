@@ -1,6 +1,6 @@
 // Stand-in for the remote control of the player SDK (Nova.Pluto.SDK): TCP commands to connected
-// players (IP settings, restart, clock, upgrade, font library, time zone, language), answered by the simulated players of PlutoSystemManager
-// through events on the manager's event thread.
+// players (IP settings, restart, clock, upgrade, font library, time zone, language), answered by the
+// simulated players of PlutoSystemManager through events on the manager's event thread.
 using System;
 
 namespace Nova.Pluto.SDK

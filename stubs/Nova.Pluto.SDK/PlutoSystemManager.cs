@@ -4,10 +4,10 @@
 // line, '#' starts a comment line:  IP,MAC,Name,ScreenWidth,ScreenHeight,ConnectKey,TCP|UDP
 // A TCP player really connects (TCP) to the server's command port when asked; a UDP player only
 // reports itself. A player keeps its changed state (name, IP settings, having connected, what the
-// module windows set) in a state file beside the players file (players.state.xml for players.txt), written when it changes and read
-// with the players; the players file is their factory state. Every answer is raised as an event on
-// the manager's own event thread, in the order the players gave them; each command a player
-// receives is written as one line to standard output.
+// module windows set) in a state file beside the players file (players.state.xml for players.txt),
+// written when it changes and read with the players; the players file is their factory state. Every
+// answer is raised as an event on the manager's own event thread, in the order the players gave
+// them; each command a player receives is written as one line to standard output.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -107,15 +107,12 @@ namespace Nova.Pluto.PlutoManager.UI
             _sendResultDic.Clear();
             foreach (ClientStatusInfo info in _sendClientList)
             {
-                string result;
-                if (info.StatusType == ClientStatusType.NotAuthorize)
-                    result = GetText("NotAuthorizeNotSent", "未授权,未发送");
-                else if (info.StatusType != ClientStatusType.OnLine)
-                    result = GetText("OffLineNotSent", "不在线,未发送");
-                else if (send(info.ClientInfo.SystemInfo.MAC))
-                    result = GetText("WaitAnswer", "已发送,等待应答");
-                else
-                    result = GetText("SendFailed", "失败:") + NetWorkResultConvert.GetNetWorkResultString(NetWorkResult.ProcessException);
+                string result = GetNotSentText(info);
+                if (result == null)
+                {
+                    result = send(info.ClientInfo.SystemInfo.MAC) ? GetText("WaitAnswer", "已发送,等待应答")
+                        : GetText("SendFailed", "失败:") + NetWorkResultConvert.GetNetWorkResultString(NetWorkResult.ProcessException);
+                }
                 _sendResultDic[info.ClientInfo.SystemInfo.MAC] = result;
             }
             ShowSendResults();
@@ -142,7 +139,7 @@ namespace Nova.Pluto.PlutoManager.UI
             StringBuilder text = new StringBuilder();
             foreach (ClientStatusInfo info in _sendClientList)
             {
-                text.AppendLine(info.ClientInfo.SystemInfo.Name + " (" + info.ClientInfo.SystemInfo.IP + "): " + _sendResultDic[info.ClientInfo.SystemInfo.MAC]);
+                text.AppendLine(DescribeClient(info) + _sendResultDic[info.ClientInfo.SystemInfo.MAC]);
             }
             ShowResult(_sendClientList.Count == 0 ? GetText("NoClientSelected", "请先选中终端") : text.ToString());
         }

@@ -156,12 +156,11 @@ namespace Nova.Pluto.PlutoManager.UI
             List<ClientStatusInfo> targets = new List<ClientStatusInfo>();
             foreach (ClientStatusInfo info in GetCheckedClients())
             {
-                if (info.StatusType == ClientStatusType.OnLine)
+                string notSentText = GetNotSentText(info);
+                if (notSentText == null)
                     targets.Add(info);
-                else if (info.StatusType == ClientStatusType.NotAuthorize)
-                    result.AppendLine(Describe(info) + GetText("NotAuthorizeNotSent", "未授权,未发送"));
                 else
-                    result.AppendLine(Describe(info) + GetText("OffLineNotSent", "离线,未发送"));
+                    result.AppendLine(DescribeClient(info) + notSentText);
             }
             if (targets.Count == 0)
             {
@@ -177,7 +176,7 @@ namespace Nova.Pluto.PlutoManager.UI
             {
                 OperateFailureCause cause;
                 bool isSent = _playManager.SendPlayFile(info.ClientInfo.SystemInfo.MAC, fileName, out cause);
-                result.AppendLine(Describe(info) + (isSent ? GetText("SendSucceed", "已接收")
+                result.AppendLine(DescribeClient(info) + (isSent ? GetText("SendSucceed", "已接收")
                     : GetText("SendFailed", "发送失败:")
                     + NetWorkResultConvert.GetNetWorkResultString(NetWorkResultConvert.GetNetWorkResult(cause))));
             }
@@ -255,11 +254,6 @@ namespace Nova.Pluto.PlutoManager.UI
             {
                 ClickToAddClientEvent(this, new ClickToAddClientEventArgs(parent));
             }
-        }
-
-        private static string Describe(ClientStatusInfo info)
-        {
-            return info.ClientInfo.SystemInfo.Name + " (" + info.ClientInfo.SystemInfo.IP + "): ";
         }
     }
 }
