@@ -18,8 +18,8 @@ namespace PlutoManager
     {
         /// <summary>
         /// Setting a non-null value stores a copy and wakes the waiting correction thread, so the
-        /// new interval takes effect at once instead of after the old wait ends. A null value is
-        /// ignored.
+        /// new interval takes effect at once instead of after the old wait ends. Before InitAllInfo
+        /// there is no thread to wake, and the copy is only stored. A null value is ignored.
         /// </summary>
         public CorrectTimeInfo SyncTimeConfigInfo
         {
@@ -33,14 +33,17 @@ namespace PlutoManager
                 // A copy is stored so later changes by the caller do not affect the running
                 // thread.
                 _syncTimeConfigInfo = (CorrectTimeInfo)value.Clone();
-                _ThreadExitEvent.Set();
+                if (_ThreadExitEvent != null)
+                {
+                    _ThreadExitEvent.Set();
+                }
             }
         }
 
         /// <summary>
-        /// For each MAC that is already tracked, this applies its sync type and sets IsCorrectTime
-        /// to false only for NotNeedSync. MACs that are not tracked are skipped. A null or empty
-        /// dictionary changes nothing.
+        /// Stores the dictionary; for each MAC that is already tracked, this applies its sync type
+        /// and sets IsCorrectTime to false only for NotNeedSync. MACs that are not tracked are
+        /// skipped. A null or empty dictionary changes nothing.
         /// </summary>
         public Dictionary<string, SynTimeType> CorrectTimeModeDic
         {
@@ -51,6 +54,7 @@ namespace PlutoManager
                 {
                     return;
                 }
+                _correctTimeModeDic = value;
 
                 if (value != null)
                 {
@@ -155,17 +159,21 @@ namespace PlutoManager
         public void UpdateAllClientInfo(Dictionary<string, ClientStatusInfo> clientStatusDic)
         {
             // The two lists are parallel: index i in the MAC list and index i in the status list
-            // always describe the same player. Every add and remove must keep them in step.
-            _clientMacList.Clear();
-            _clientStatusList.Clear();
-            if (clientStatusDic != null)
+            // always describe the same player. Every add and remove must keep them in step, under
+            // the lock that the correction thread takes to copy them.
+            lock (_clientListLock)
             {
-                foreach (string curKey in clientStatusDic.Keys)
+                _clientMacList.Clear();
+                _clientStatusList.Clear();
+                if (clientStatusDic != null)
                 {
-                    _clientMacList.Add(curKey);
-                    // Copies are stored so the caller's dictionary can change without affecting
-                    // the correction thread.
-                    _clientStatusList.Add((ClientStatusInfo)clientStatusDic[curKey].Clone());
+                    foreach (string curKey in clientStatusDic.Keys)
+                    {
+                        _clientMacList.Add(curKey);
+                        // Copies are stored so the caller's dictionary can change without affecting
+                        // the correction thread.
+                        _clientStatusList.Add((ClientStatusInfo)clientStatusDic[curKey].Clone());
+                    }
                 }
             }
         }
@@ -191,9 +199,10 @@ namespace PlutoManager
             int index = _clientMacList.IndexOf(mac);
 
             ClientStatusInfo tempClientStatus = (ClientStatusInfo)newClientInfo.Clone();
-            // The local correction and sync flags are kept, so a status refresh from the device
-            // does not undo what was set through CorrectTimeModeDic.
+            // The local correction flag, correction type and sync flag are kept, so a status
+            // refresh from the device does not undo what was set through CorrectTimeModeDic.
             tempClientStatus.ClientInfo.IsCorrectTime = _clientStatusList[index].ClientInfo.IsCorrectTime;
+            tempClientStatus.ClientInfo.ClientCorrectTimeType = _clientStatusList[index].ClientInfo.ClientCorrectTimeType;
             tempClientStatus.ClientInfo.IsSyncPlay = _clientStatusList[index].ClientInfo.IsSyncPlay;
 
             _clientStatusList[index] = tempClientStatus;
@@ -217,8 +226,11 @@ namespace PlutoManager
                 return;
             }
 
-            _clientMacList.Add(mac);
-            _clientStatusList.Add((ClientStatusInfo)clientStatus.Clone());
+            lock (_clientListLock)
+            {
+                _clientMacList.Add(mac);
+                _clientStatusList.Add((ClientStatusInfo)clientStatus.Clone());
+            }
         }
 
         /// <summary>
@@ -317,6 +329,8 @@ namespace PlutoManager
             PlutoTimeZoneInfo zoneInfo = null;
             TimeSourceType timeSourceType;
             string strClientmac = "";
+            List<string> clientMacList;
+            List<ClientStatusInfo> clientStatusList;
 
             while (_isCorrectTimeStart)
             {
@@ -340,19 +354,25 @@ namespace PlutoManager
 
                 if (_clientStatusList != null)
                 {
-                    for (int i = 0; i < _clientStatusList.Count; i++)
+                    //在锁内同时复制两个链表，界面线程更新终端时不会使本轮校准的MAC和状态错位
+                    lock (_clientListLock)
+                    {
+                        clientMacList = new List<string>(_clientMacList);
+                        clientStatusList = new List<ClientStatusInfo>(_clientStatusList);
+                    }
+                    for (int i = 0; i < clientStatusList.Count; i++)
                     {
                         if (!_isCorrectTimeStart)
                         {
                             return;
                         }
                         //如果状态不正确，跳出
-                        if (!ClientStatusInfo.DetectClientInfoIsValid(_clientStatusList[i]) || _clientStatusList[i].StatusType != ClientStatusType.IsConnect)
+                        if (!ClientStatusInfo.DetectClientInfoIsValid(clientStatusList[i]) || clientStatusList[i].StatusType != ClientStatusType.IsConnect)
                         {
                             continue;
                         }
 
-                        tmpClientInfo = _clientStatusList[i].ClientInfo;
+                        tmpClientInfo = clientStatusList[i].ClientInfo;
 
                         //如果不校准时间，那么跳出
                         if (!tmpClientInfo.IsCorrectTime)
@@ -383,7 +403,7 @@ namespace PlutoManager
                                 WorldTimeZoneLoader.GetSpecialZoneTime(WorldTimeZoneLoader.PCurSystemTimeZone, DateTime.UtcNow, out curDateTime);
                             }
 
-                            strClientmac = _clientMacList[i];
+                            strClientmac = clientMacList[i];
 
                             OutputDebugInfo("给Mac为：" + strClientmac + " 的终端对时，时间为:" + curDateTime.ToLongTimeString() + ":" + curDateTime.Millisecond);
 
@@ -449,6 +469,11 @@ namespace PlutoManager
         /// 终端状态列表
         /// </summary>
         List<ClientStatusInfo> _clientStatusList;
+
+        /// <summary>
+        /// 终端列表的锁
+        /// </summary>
+        readonly object _clientListLock = new object();
 
         Dictionary<string, SynTimeType> _correctTimeModeDic;
 

@@ -96,7 +96,18 @@ namespace PlutoManager.Tests
             Assert.Equal(hallMode, saved[Hall].ClientInfo.ClientCorrectTimeType);
             List<ClientStatusInfo> cycleClients = TestSupport.Get<List<ClientStatusInfo>>(cycle, "_clientStatusList");
             Assert.Equal(mode, cycleClients.First(c => c.ClientInfo.SystemInfo.MAC == Lobby).ClientInfo.ClientCorrectTimeType);
+            // A status refresh that carries another mode does not undo it in the correction.
+            ClientStatusInfo refresh = (ClientStatusInfo)Clients[Lobby].Clone();
+            refresh.ClientInfo.ClientCorrectTimeType = SynTimeType.NoSyn;
+            TestSupport.Call(_form, "UpdateOneClientStatus", false, refresh, false, false);
+            cycleClients = TestSupport.Get<List<ClientStatusInfo>>(cycle, "_clientStatusList");
+            Assert.Equal(mode, cycleClients.First(c => c.ClientInfo.SystemInfo.MAC == Lobby).ClientInfo.ClientCorrectTimeType);
             RefreshReachesConnect(frm);
+
+            // As the class's usage note has it, the settings may be given before InitAllInfo.
+            CycleCorrectTime unstarted = new CycleCorrectTime(null, new CorrectTimeInfo());
+            unstarted.SyncTimeConfigInfo = cycle.SyncTimeConfigInfo;
+            Assert.Equal(interval, unstarted.SyncTimeConfigInfo.CorrectTimeInterval);
         }
 
         [Fact]
