@@ -311,6 +311,8 @@ namespace PlutoManager
                         return;
                     }
 
+                    //每个服务器IP重新获取自己的网段前缀
+                    screenPartterLeft = "";
                     for (int i = 0; i < ipChars.Length - 1; i++)
                     {
                         screenPartterLeft += ipChars[i] + ".";

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Nova.Pluto.PlutoManager.Common;
 using Nova.Pluto.PlutoManager.UI;
+using Nova.Pluto.SDK;
 using Nova.Windows.Forms;
 using Xunit;
 
@@ -61,11 +62,14 @@ namespace PlutoManager.Tests
         public void AddWholeSegmentFromTheSimpleViewLinkJoinsTheGroup()
         {
             // The whole-segment search matches the players of the server's own segment: one player
-            // sits at this machine's address.
+            // sits at this machine's address, and the server has a loopback address before it.
             string ownIP = IPHelper.GetIPParameterList()[0].ServerIP;
             FormMain form = Start(ownIP + ",00-11-22-33-44-99,Own,1920,1080,KEY1,TCP");
             try
             {
+                TestSupport.Get<Timer>(form, "timer_DetectIP").Stop();
+                TestSupport.Get<List<ServerParameter>>(TestSupport.Get<object>(form, "_curConnectSerInf"), "ConnectIPInfoList")
+                    .Insert(0, new ServerParameter { ServerIP = "127.0.0.1" });
                 string group = NewGroup(OpenManager(form));
                 AddPlayers(() => TestSupport.Call(form, "SimpleClientInfo_UC_ClickToAddClientEvent", null, EventArgs.Empty),
                     "radioButton_Segment", "", "", group);
