@@ -655,9 +655,9 @@ namespace PlutoManager
         }
 
         /// <summary>
-        /// Checks the saved language by comparing keys case-insensitively. If the saved key is not
-        /// in the menu, it falls back to the current language folder and checks that item when it
-        /// exists.
+        /// Checks the saved language by comparing keys case-insensitively; the placeholder item
+        /// without a Tag matches nothing. If the saved key is not in the menu, it falls back to the
+        /// current language folder and checks that item when it exists.
         /// </summary>
         private void UpdateLanguageItem()
         {
@@ -668,7 +668,7 @@ namespace PlutoManager
             for (int i = 0; i < ToolStripMenuItem_Lang.DropDownItems.Count; ++i)
             {
                 ToolStripMenuItem langItem = ((ToolStripMenuItem)ToolStripMenuItem_Lang.DropDownItems[i]);
-                if ((((string)langItem.Tag).ToLower() == _curConfigInfo.LangTypeKey.ToLower()))
+                if (string.Equals((string)langItem.Tag, _curConfigInfo.LangTypeKey, StringComparison.OrdinalIgnoreCase))
                 {
                     langItem.Checked = true;
                     curLanguageFolder = (string)langItem.Tag;
@@ -680,7 +680,7 @@ namespace PlutoManager
                     langItem.Checked = false;
                 }
 
-                if (((string)langItem.Tag).ToLower() == LanguageFile.LanguageTypeFolder.ToLower())
+                if (string.Equals((string)langItem.Tag, LanguageFile.LanguageTypeFolder, StringComparison.OrdinalIgnoreCase))
                 {
                     defaultItemIndex = i;
                 }

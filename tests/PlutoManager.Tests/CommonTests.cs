@@ -165,6 +165,28 @@ namespace PlutoManager.Tests
         }
 
         [Fact]
+        public void WithoutLanguageFilesTheWindowStartsInChineseWithAPlaceholderItem()
+        {
+            string folder = LanguageFile.LanguageFolderDir;
+            Directory.Move(folder, folder + ".off");
+            FormMain form = null;
+            try
+            {
+                form = TestSupport.StartMainWindow();
+                ToolStripMenuItem langMenu = TestSupport.Get<ToolStripMenuItem>(form, "ToolStripMenuItem_Lang");
+                Assert.Null(Assert.Single(langMenu.DropDownItems.Cast<ToolStripItem>()).Tag);
+                Assert.Equal("配置", TestSupport.Get<ToolStripMenuItem>(form, "ToolStripMenuItem_Config").Text);
+            }
+            finally
+            {
+                if (form != null)
+                    TestSupport.StopMainWindow(form);
+                Directory.Delete(folder, true);
+                Directory.Move(folder + ".off", folder);
+            }
+        }
+
+        [Fact]
         public void ComparersSortByNameAndByIPAsNumbers()
         {
             string[] ips = { "127.0.0.10", "127.0.1.1", "not an ip", "127.0.0.9", "127.0.0.100" };
