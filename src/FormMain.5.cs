@@ -156,6 +156,9 @@ namespace PlutoManager
                     // the send, not shown as a window.
                     _publishFrm.Size = new Size(0, 0);
                     _publishFrm.StartPosition = FormStartPosition.CenterScreen;
+                    //窗口可能被重用，先移除已有的订阅，保证每个事件只处理一次
+                    _publishFrm.ExportPublishCompleteEvent -= PublishFrm_ExportPublishCompleteEvent;
+                    _publishFrm.ClickToAddClientEvent -= PublishFrm_ClickToAddClientEvent;
                     _publishFrm.ExportPublishCompleteEvent += PublishFrm_ExportPublishCompleteEvent;
                     _publishFrm.ClickToAddClientEvent += PublishFrm_ClickToAddClientEvent;
                     SetChildFrmShowCenter(parentForm, _publishFrm);
@@ -193,6 +196,7 @@ namespace PlutoManager
                     _publishFrm.Opacity = 0d;
                     _publishFrm.Size = new Size(0, 0);
                     _publishFrm.StartPosition = FormStartPosition.CenterScreen;
+                    _publishFrm.ExportPublishCompleteEvent -= PublishFrm_ExportPublishCompleteEvent;
                     _publishFrm.ExportPublishCompleteEvent += PublishFrm_ExportPublishCompleteEvent;
                     SetChildFrmShowCenter(parentForm, _publishFrm);
                     _publishFrm.Hide();

@@ -276,8 +276,8 @@ namespace PlutoManager
                 LanFileName = LanguageFile.PlutoManagerLangFile;
             }
             
-            // _curConfigInfo is dereferenced without the null check made just above, so a config
-            // load that yields null throws here.
+            // LoadSystemConfigFile hands back a new config when the file is missing or cannot be
+            // read, so _curConfigInfo is never null here.
             if (!this._curConfigInfo.CurPlayEditModeInfo.EditModeIsConfig)
             {
                 this._curConfigInfo.CurPlayEditModeInfo.CurPlayEditMode = s_DefaultPlayEditMode;
@@ -310,11 +310,13 @@ namespace PlutoManager
             if (File.Exists(initialPicPath))
             {
                 Image curInitailPic;
-                // The image is read from a stream so the file is not locked, and a clone is given
-                // to the splash so the source can be disposed once the stream is closed.
+                // The image is read from a stream so the file is not locked. It is copied into a new
+                // bitmap while the stream is open, since an image read from a stream needs it for
+                // its whole life; the copy is cloned for the splash and then disposed.
                 using (FileStream fsIn = new FileStream(initialPicPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (Image srcPic = Image.FromStream(fsIn))
                 {
-                    curInitailPic = Image.FromStream(fsIn);
+                    curInitailPic = new Bitmap(srcPic);
                 }
                 if (LangHashTable == null)
                 {
@@ -610,8 +612,9 @@ namespace PlutoManager
             if (Interlocked.Exchange(ref _stripBtLockState, 1) == 0)
             {
                 this.InitPublishFrm();
-                // A new handler is added on every click; if InitPublishFrm keeps the same form,
-                // the add event fires once for each earlier click.
+                // The handler is removed before it is added, so a form that InitPublishFrm keeps
+                // has it once, whatever the number of clicks.
+                this._publishFrm.ClickToAddClientEvent -= new ClickToAddClientEventHandler(this.PublishFrm_ClickToAddClientEvent);
                 this._publishFrm.ClickToAddClientEvent += new ClickToAddClientEventHandler(this.PublishFrm_ClickToAddClientEvent);
                 bool shouldShow = this.HideOtherModules(CurDisplayModule.PublishList);
                 if (shouldShow)

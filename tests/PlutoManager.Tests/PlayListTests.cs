@@ -133,6 +133,10 @@ namespace PlutoManager.Tests
             Assert.NotNull(Manager.GetReceivedPlayFile(Lobby));
             Assert.Null(Manager.GetReceivedPlayFile(Hall));
 
+            // A second click keeps the window and its one handler, so the add window opens once.
+            TestSupport.Call(_form, "toolStripButton_PublishList_Click", null, EventArgs.Empty);
+            Assert.Single(TestSupport.Get<Delegate>(publish, "ClickToAddClientEvent").GetInvocationList());
+
             // With no chosen player online, it offers to add one: the add window opens over it.
             TestSupport.Get<ListView>(publish, "listView_Client").Items.Cast<ListViewItem>().First(i => (string)i.Tag == Lobby).Checked = false;
             AnswerMessage(DialogResult.Yes);
