@@ -89,14 +89,14 @@ Color.FromArgb(132, 0, 99)};
         }
 
         /// <summary>
-        /// FriendlyName is the executable name of the default domain; GetFullPath resolves it
-        /// against the current directory, which may differ from the folder of the exe.
+        /// FriendlyName is the executable name of the default domain; as in SetNetFirewall it is
+        /// combined with BaseDirectory, so the path is the exe's whatever the current directory.
         /// </summary>
         private void InitNetAuthorized()
         {
             FwAuthorizedHelper fwAuthorized = new FwAuthorizedHelper();
             string exePath = AppDomain.CurrentDomain.FriendlyName;
-            string procName = Path.GetFullPath(exePath);
+            string procName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exePath);
             fwAuthorized.FwAuthorized(exePath, procName);
             fwAuthorized.AllowInboundEchoRequest(true);
             fwAuthorized.ExceptionsNotAllowed(false);
@@ -218,8 +218,8 @@ Color.FromArgb(132, 0, 99)};
                     // IsCanCloseFrm records whether it really closed, and only then is the field
                     // disposed and released.
                     _playListFrm.Close(); //关闭成功后会自动调用Dispose
-                    returnVar = _playListFrm.IsCanCloseFrm;
-                    if (returnVar)
+                    returnVar = _playListFrm.IsCanCloseFrm && returnVar;
+                    if (_playListFrm.IsCanCloseFrm)
                     {
                         DisposePlayProgramEdit();
                     }
@@ -231,8 +231,8 @@ Color.FromArgb(132, 0, 99)};
                 if (_signPlayListFrm != null && !_signPlayListFrm.IsDisposed)
                 {
                     _signPlayListFrm.Close();
-                    returnVar = _signPlayListFrm.IsCanCloseFrm;
-                    if (returnVar)
+                    returnVar = _signPlayListFrm.IsCanCloseFrm && returnVar;
+                    if (_signPlayListFrm.IsCanCloseFrm)
                     {
                         DisposeSignPlayListEdit();
                     }
@@ -263,8 +263,8 @@ Color.FromArgb(132, 0, 99)};
                 if (_upgradeClient != null && !_upgradeClient.IsDisposed)
                 {
                     _upgradeClient.Close(); //关闭成功后会自动调用Dispose
-                    returnVar = _upgradeClient.IsCanCloseForm;
-                    if (returnVar)
+                    returnVar = _upgradeClient.IsCanCloseForm && returnVar;
+                    if (_upgradeClient.IsCanCloseForm)
                     {
                         DisposeUpgradeFrm();
                     }
@@ -277,8 +277,8 @@ Color.FromArgb(132, 0, 99)};
                 if (_correctTimeFrm != null && !_correctTimeFrm.IsDisposed)
                 {
                     _correctTimeFrm.Close(); //关闭成功后会自动调用Dispose
-                    returnVar = _correctTimeFrm.IsCanCloseForm;
-                    if (returnVar)
+                    returnVar = _correctTimeFrm.IsCanCloseForm && returnVar;
+                    if (_correctTimeFrm.IsCanCloseForm)
                     {
                         DisposeSyncCorrectConfigFrm();
                     }
@@ -291,8 +291,8 @@ Color.FromArgb(132, 0, 99)};
                 if (_fontManagementFrm != null && !_fontManagementFrm.IsDisposed)
                 {
                     _fontManagementFrm.Close(); //关闭成功后会自动调用Dispose
-                    returnVar = _fontManagementFrm.IsCanCloseForm;
-                    if (returnVar)
+                    returnVar = _fontManagementFrm.IsCanCloseForm && returnVar;
+                    if (_fontManagementFrm.IsCanCloseForm)
                     {
                         DisposeFontManagement();
                     }
@@ -305,8 +305,8 @@ Color.FromArgb(132, 0, 99)};
                 if (_langManagementFrm != null && !_langManagementFrm.IsDisposed)
                 {
                     _langManagementFrm.Close(); //关闭成功后会自动调用Dispose
-                    returnVar = _langManagementFrm.IsCanCloseForm;
-                    if (returnVar)
+                    returnVar = _langManagementFrm.IsCanCloseForm && returnVar;
+                    if (_langManagementFrm.IsCanCloseForm)
                     {
                         DisposeLangManagement();
                     }

@@ -89,6 +89,7 @@ namespace PlutoManager
                 // without waiting.
                 _connectClientInfoList.Remove(_curConnectInfo);
             }
+            tmpPingSender.Dispose();
             NoticePercentProcess.ProcessFormEnable(parentForm, false, "");
         }
 

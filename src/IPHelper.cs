@@ -113,31 +113,30 @@ namespace PlutoManager
                     strSliptInfo = strIP.Split('.');
                     if (strSliptInfo == null || strSliptInfo.Length != 4)
                     {
-                        // Unlike the address loop, a gateway that fails the format test stops the
-                        // search, so only the first gateway is tried; if it fails, the gateway
-                        // becomes 0.0.0.0.
-                        break;
+                        // As in the address loop, a gateway that fails the format test (an IPv6
+                        // gateway) is skipped; if none passes, the gateway becomes 0.0.0.0.
+                        continue;
                     }
 
                     int intValue = 0;
                     if (!int.TryParse(strSliptInfo[0], out intValue))
                     {
-                        break;
+                        continue;
                     }
 
                     if (!int.TryParse(strSliptInfo[1], out intValue))
                     {
-                        break;
+                        continue;
                     }
 
                     if (!int.TryParse(strSliptInfo[2], out intValue))
                     {
-                        break;
+                        continue;
                     }
 
                     if (!int.TryParse(strSliptInfo[3], out intValue))
                     {
-                        break;
+                        continue;
                     }
 
                     vaildGateWayIndex = i;
