@@ -89,14 +89,14 @@ Color.FromArgb(132, 0, 99)};
         }
 
         /// <summary>
-        /// FriendlyName is the executable name of the default domain; as in SetNetFirewall it is
-        /// combined with BaseDirectory, so the path is the exe's whatever the current directory.
+        /// FriendlyName is the executable name of the default domain; GetFullPath resolves it
+        /// against the current directory, which may differ from the folder of the exe.
         /// </summary>
         private void InitNetAuthorized()
         {
             FwAuthorizedHelper fwAuthorized = new FwAuthorizedHelper();
             string exePath = AppDomain.CurrentDomain.FriendlyName;
-            string procName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exePath);
+            string procName = Path.GetFullPath(exePath);
             fwAuthorized.FwAuthorized(exePath, procName);
             fwAuthorized.AllowInboundEchoRequest(true);
             fwAuthorized.ExceptionsNotAllowed(false);
