@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -17,13 +18,13 @@ using Nova.Studio.UI;
 
 namespace PlutoManager
 {
-	public partial class FormMain: global::Nova.Pluto.PlutoManager.Control.ModifyFontOffice2007Form
+	public partial class FormMain: ModifyFontOffice2007Form
 	{
 		/// <summary>
 		/// Setting this also copies the value into the static field of the playlist publish form,
 		/// so both always check authorization against the same object.
 		/// </summary>
-		public global::Nova.Pluto.PlutoManager.Common.AuthorizeInfo CurAuthorizeInfo
+		public AuthorizeInfo CurAuthorizeInfo
 		{
 			get
 			{
@@ -34,7 +35,7 @@ namespace PlutoManager
 				this._curAuthorizeInfo = value;
 				// Without this line the publish form would keep checking against the previous
 				// authorization info.
-				global::Nova.Pluto.PlutoManager.UI.Frm_PlayListPublish.CurAuthorizeInfo = value;
+				Frm_PlayListPublish.CurAuthorizeInfo = value;
 			}
 		}
 		
@@ -44,9 +45,9 @@ namespace PlutoManager
 		/// Signalled when the player in _curConnectInfo reports a connection or returns its system
 		/// info, releasing whatever thread waits on it.
 		/// </summary>
-		private global::System.Threading.ManualResetEvent _connectResetEvent = new global::System.Threading.ManualResetEvent(false);
+		private ManualResetEvent _connectResetEvent = new ManualResetEvent(false);
 		
-		private global::System.Collections.Generic.List<global::System.Diagnostics.Process> _myStartProcessList = new global::System.Collections.Generic.List<global::System.Diagnostics.Process>();
+		private List<Process> _myStartProcessList = new List<Process>();
 		
 		private string _curLangKey = "";
 		
@@ -62,7 +63,7 @@ namespace PlutoManager
 		/// Signalled when a connection event comes from a player that GetAddClientInfo marks as
 		/// being added.
 		/// </summary>
-		private global::System.Threading.ManualResetEvent _addClientEvent = new global::System.Threading.ManualResetEvent(false);
+		private ManualResetEvent _addClientEvent = new ManualResetEvent(false);
 		
 		private string _curAddClientIP = "";
 		
@@ -91,34 +92,34 @@ namespace PlutoManager
 			this.InitializeComponent();
 			// Static values are shared by every FormMain instance, so each new form overwrites
 			// them.
-			global::PlutoManager.FormMain.DebugConstValue = global::System.AppDomain.CurrentDomain.FriendlyName + "--PlutoManager-FormMain";
+			DebugConstValue = AppDomain.CurrentDomain.FriendlyName + "--PlutoManager-FormMain";
 			// Connection logs go under the desktop folder by default; GetClientInfoFileName builds
 			// a subfolder from it.
-			this._connectInfoSaveFolder = global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.Desktop);
-			global::PlutoManager.FormMain.LanFileName = global::Nova.Pluto.PlutoManager.Common.LanguageFile.PlutoManagerLangFile;
-			this.HELP_FILE_PATH = global::System.Windows.Forms.Application.StartupPath + "\\Help\\";
-			this._configFilePath = global::Nova.Pluto.PlutoManager.Common.ConfigFile.PLUTOMANAGER_CONFIGFILE;
-			this._curAllIPList = new global::System.Collections.Generic.List<string>();
-			this._menuToolStripClicker = new global::Nova.Control.Assist.MenuToolStripClicker(this);
+			this._connectInfoSaveFolder = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+			LanFileName = LanguageFile.PlutoManagerLangFile;
+			this.HELP_FILE_PATH = Application.StartupPath + "\\Help\\";
+			this._configFilePath = ConfigFile.PLUTOMANAGER_CONFIGFILE;
+			this._curAllIPList = new List<string>();
+			this._menuToolStripClicker = new MenuToolStripClicker(this);
 			this._menuToolStripClicker.AddToolStrip(this.toolStrip_Main);
 			this._isClosePM = false;
 			this._isFirsInitServer = true;
 			this._frmIsLoaded = false;
 			this._isSaveConnectInfo = false;
 			this._srcIsDisposeFinished = false;
-			this._curConnectSerInf = new global::PlutoManager.FormMain.ConnectServerInfo();
-			this._allLangKeyNameDic = new global::System.Collections.Generic.Dictionary<string, string>();
-			global::PlutoManager.FormMain.FormTitle = ((global::System.Windows.Forms.Control)this).Text;
-			global::PlutoManager.FormMain.OnLineImage = global::PlutoManager.Properties.Resources.Online;
-			global::PlutoManager.FormMain.OffLineImage = global::PlutoManager.Properties.Resources.OffLine;
-			global::PlutoManager.FormMain.NotAuthorizeImage = global::PlutoManager.Properties.Resources.NotAuthorize;
-			global::PlutoManager.FormMain.UDPSearchedImage = global::PlutoManager.Properties.Resources.UDPSearched;
-			global::PlutoManager.FormMain.SearchImage = global::PlutoManager.Properties.Resources.Search;
+			this._curConnectSerInf = new ConnectServerInfo();
+			this._allLangKeyNameDic = new Dictionary<string, string>();
+			FormTitle = this.Text;
+			OnLineImage = Properties.Resources.Online;
+			OffLineImage = Properties.Resources.OffLine;
+			NotAuthorizeImage = Properties.Resources.NotAuthorize;
+			UDPSearchedImage = Properties.Resources.UDPSearched;
+			SearchImage = Properties.Resources.Search;
 			this.ToolStripMenuItem_Compatibility.Visible = false;
 			// A single static event is shared by every command-reply handler below. Each handler
 			// stores its result first and then sets this event, so a waiting thread can read
 			// _netResult once it is released.
-			global::PlutoManager.FormMain.ControlResetEvent = new global::System.Threading.ManualResetEvent(false);
+			ControlResetEvent = new ManualResetEvent(false);
 		}
 		
 		/// <summary>
@@ -127,9 +128,8 @@ namespace PlutoManager
 		/// failure path clears IsInitSucceed and disables the controls, so the UI never stays
 		/// enabled after a failed start.
 		/// </summary>
-		private bool InitServerInfo(global::System.Collections.Generic.List<global::Nova.Pluto.SDK.ServerParameter> curServerInfoList)
+		private bool InitServerInfo(List<ServerParameter> curServerInfoList)
 		{
-			bool result;
 			if (curServerInfoList != null)
 			{
 				if (0 < curServerInfoList.Count)
@@ -140,12 +140,12 @@ namespace PlutoManager
 					{
 						// The value 255 and the receive folder go straight to the SDK. Any
 						// non-zero return counts as failure.
-						int initResult = this._plutoSystemManager.Initalize(curServerInfoList, this._plutoSystemManager.UdpPort, 255, global::Nova.Pluto.PlutoManager.Common.ConstInfo.PLUTOMANAGER_RECV_FOLDER);
+						int initResult = this._plutoSystemManager.Initalize(curServerInfoList, this._plutoSystemManager.UdpPort, 255, ConstInfo.PLUTOMANAGER_RECV_FOLDER);
 						if (initResult != 0)
 						{
 							this.SetControlEnableAndVisible(false);
 							this._curConnectSerInf.IsInitSucceed = false;
-							result = false;
+							return false;
 						}
 						else
 						{
@@ -159,22 +159,20 @@ namespace PlutoManager
 							this._plutoSystemManager.MaxClinetCount = 300;
 							this.SetControlEnableAndVisible(true);
 							this._curConnectSerInf.IsInitSucceed = true;
-							result = true;
+							return true;
 						}
 					}
 					else
 					{
 						this._curConnectSerInf.IsInitSucceed = false;
 						this.SetControlEnableAndVisible(false);
-						result = false;
+						return false;
 					}
-					return result;
 				}
 			}
 			this._curConnectSerInf.IsInitSucceed = false;
 			this.SetControlEnableAndVisible(false);
-			result = false;
-			return result;
+			return false;
 		}
 		
 		/// <summary>
@@ -196,9 +194,9 @@ namespace PlutoManager
 		/// handler has run. Players are keyed by MAC, and events with an empty MAC are dropped
 		/// after the optional log write.
 		/// </summary>
-		private void SystemConnectInfoIsChanged(object sender, global::Nova.Pluto.SDK.SystemConnectChangedArgs e)
+		private void SystemConnectInfoIsChanged(object sender, SystemConnectChangedArgs e)
 		{
-			if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+			if (!this.InvokeRequired)
 			{
 				if (e != null)
 				{
@@ -214,21 +212,21 @@ namespace PlutoManager
 						{
 							// A connected player is OnLine only if it passes the authorization
 							// check; otherwise it is NotAuthorize. Any disconnect maps to OffLine.
-							global::Nova.Pluto.PlutoManager.Common.ClientStatusType statusType = global::Nova.Pluto.PlutoManager.Common.ClientStatusType.OffLine;
+							ClientStatusType statusType = ClientStatusType.OffLine;
 							if (e.IsConnect)
 							{
-								if (global::Nova.Pluto.PlutoManager.UI.ClientAuthorize.DetectClientIsAuthorize(e.SystemInfo, this._curAuthorizeInfo))
+								if (ClientAuthorize.DetectClientIsAuthorize(e.SystemInfo, this._curAuthorizeInfo))
 								{
-									statusType = global::Nova.Pluto.PlutoManager.Common.ClientStatusType.OnLine;
+									statusType = ClientStatusType.OnLine;
 								}
 								else
 								{
-									statusType = global::Nova.Pluto.PlutoManager.Common.ClientStatusType.NotAuthorize;
+									statusType = ClientStatusType.NotAuthorize;
 								}
 							}
 							if (this._clientStatusDic == null)
 							{
-								this._clientStatusDic = new global::System.Collections.Generic.Dictionary<string, global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo>();
+								this._clientStatusDic = new Dictionary<string, ClientStatusInfo>();
 							}
 							string groupName = "";
 							bool hasGroup = false;
@@ -254,12 +252,12 @@ namespace PlutoManager
 								{
 									return;
 								}
-								global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo clientStatusInfo = new global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo();
-								clientStatusInfo.ClientInfo = new global::Nova.Pluto.PlutoManager.Common.ClientCommonInfo();
+								ClientStatusInfo clientStatusInfo = new ClientStatusInfo();
+								clientStatusInfo.ClientInfo = new ClientCommonInfo();
 								// The event data is cloned so that later changes by the SDK do not
 								// alter the stored entry.
-								clientStatusInfo.ClientInfo.SystemInfo = (global::Nova.Pluto.SDK.PlutoSystemInfo)e.SystemInfo.Clone();
-								clientStatusInfo.ClientInfo.GroupNameList = new global::System.Collections.Generic.List<string>();
+								clientStatusInfo.ClientInfo.SystemInfo = (PlutoSystemInfo)e.SystemInfo.Clone();
+								clientStatusInfo.ClientInfo.GroupNameList = new List<string>();
 								if (hasGroup)
 								{
 									clientStatusInfo.ClientInfo.GroupNameList.Add(groupName);
@@ -274,7 +272,7 @@ namespace PlutoManager
 								this._clientStatusDic.Add(e.SystemInfo.MAC, clientStatusInfo);
 								// The UI gets a clone, so edits made by the UI do not reach the
 								// dictionary entry.
-								this.AddOneClientInfo(true, (global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo)clientStatusInfo.Clone(), displayInfo);
+								this.AddOneClientInfo(true, (ClientStatusInfo)clientStatusInfo.Clone(), displayInfo);
 							}
 							else
 							{
@@ -289,9 +287,9 @@ namespace PlutoManager
 								// changes, so the last known name and IP stay visible.
 								if (e.IsConnect)
 								{
-									this._clientStatusDic[e.SystemInfo.MAC].ClientInfo.SystemInfo = (global::Nova.Pluto.SDK.PlutoSystemInfo)e.SystemInfo.Clone();
+									this._clientStatusDic[e.SystemInfo.MAC].ClientInfo.SystemInfo = (PlutoSystemInfo)e.SystemInfo.Clone();
 								}
-								this.UpdateOneClientStatus(true, (global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo)this._clientStatusDic[e.SystemInfo.MAC].Clone(), hasGroup, displayInfo);
+								this.UpdateOneClientStatus(true, (ClientStatusInfo)this._clientStatusDic[e.SystemInfo.MAC].Clone(), hasGroup, displayInfo);
 							}
 							// The whole config is saved on every handled event, including
 							// disconnects of known players.
@@ -322,12 +320,7 @@ namespace PlutoManager
 			}
 			else
 			{
-				object[] args = new object[]
-				{
-					sender,
-					e
-				};
-				((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.SystemConnectChangedEventHandler(this.SystemConnectInfoIsChanged), args);
+				this.Invoke(new SystemConnectChangedEventHandler(this.SystemConnectInfoIsChanged), new object[] { sender, e });
 			}
 		}
 		
@@ -335,9 +328,9 @@ namespace PlutoManager
 		/// Stores refreshed system info for a player that is already known. Info for an unknown MAC
 		/// is not added, but it can still release the connection wait.
 		/// </summary>
-		private void GetClientInfoComplete(object sender, global::Nova.Pluto.SDK.GetSystemInfoArgs e)
+		private void GetClientInfoComplete(object sender, GetSystemInfoArgs e)
 		{
-			if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+			if (!this.InvokeRequired)
 			{
 				if (e != null)
 				{
@@ -345,8 +338,8 @@ namespace PlutoManager
 					{
 						if (this._clientStatusDic != null && this._clientStatusDic.ContainsKey(e.SystemInfo.MAC))
 						{
-							this._clientStatusDic[e.SystemInfo.MAC].ClientInfo.SystemInfo = (global::Nova.Pluto.SDK.PlutoSystemInfo)e.SystemInfo.Clone();
-							this.UpdateOneClientStatus(true, (global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo)this._clientStatusDic[e.SystemInfo.MAC].Clone(), false, false);
+							this._clientStatusDic[e.SystemInfo.MAC].ClientInfo.SystemInfo = (PlutoSystemInfo)e.SystemInfo.Clone();
+							this.UpdateOneClientStatus(true, (ClientStatusInfo)this._clientStatusDic[e.SystemInfo.MAC].Clone(), false, false);
 						}
 						if (this._connectClientInfoList != null)
 						{
@@ -363,12 +356,7 @@ namespace PlutoManager
 			}
 			else
 			{
-				object[] args = new object[]
-				{
-					sender,
-					e
-				};
-				((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.GetSystemInfoEventHandler(this.GetClientInfoComplete), args);
+				this.Invoke(new GetSystemInfoEventHandler(this.GetClientInfoComplete), new object[] { sender, e });
 			}
 		}
 		
@@ -376,11 +364,11 @@ namespace PlutoManager
 		/// Runs when a rename finishes. Replies that arrive while _isSendCmd is false are dropped
 		/// before the thread check, so no wait is released for them.
 		/// </summary>
-		private void SetClientNameComplete(object sender, global::Nova.Pluto.SDK.OperateResultArgs e)
+		private void SetClientNameComplete(object sender, OperateResultArgs e)
 		{
 			if (this._isSendCmd)
 			{
-				if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+				if (!this.InvokeRequired)
 				{
 					if (this._clientStatusDic != null)
 					{
@@ -388,10 +376,10 @@ namespace PlutoManager
 						// set and the progress form stays open.
 						if (this._clientStatusDic.ContainsKey(this._setClientNameMac))
 						{
-							global::Nova.Pluto.PlutoManager.UI.NoticePercentProcess.ProcessFormEnable(this, false, "");
+							NoticePercentProcess.ProcessFormEnable(this, false, "");
 							if (!e.Result)
 							{
-								this._netResult = global::Nova.Pluto.PlutoManager.UI.NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
+								this._netResult = NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
 							}
 							else
 							{
@@ -402,18 +390,13 @@ namespace PlutoManager
 								this.UpdateOneClientStatus(true, this._clientStatusDic[this._setClientNameMac], false, true);
 								StaticFunction.SaveSystemConfigFile(this._configFilePath, this._curConfigInfo, this._clientStatusDic);
 							}
-							global::PlutoManager.FormMain.ControlResetEvent.Set();
+							ControlResetEvent.Set();
 						}
 					}
 				}
 				else
 				{
-					object[] args = new object[]
-					{
-						sender,
-						e
-					};
-					((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.OperateResultEventHandler(this.SetClientNameComplete), args);
+					this.Invoke(new OperateResultEventHandler(this.SetClientNameComplete), new object[] { sender, e });
 				}
 			}
 		}
@@ -423,9 +406,9 @@ namespace PlutoManager
 		/// authorized player found this way is marked UDPSearched rather than OnLine, because it
 		/// has not connected yet.
 		/// </summary>
-		private void UDPSearchClientInfoChanged(object sender, global::Nova.Pluto.SDK.UDPSearchClientInfoChangedArgs e)
+		private void UDPSearchClientInfoChanged(object sender, UDPSearchClientInfoChangedArgs e)
 		{
-			if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+			if (!this.InvokeRequired)
 			{
 				if (e != null)
 				{
@@ -435,20 +418,20 @@ namespace PlutoManager
 						{
 							if (!string.IsNullOrEmpty(e.SystemInfo.IP))
 							{
-								global::Nova.Pluto.PlutoManager.Common.ClientStatusType statusType = global::Nova.Pluto.PlutoManager.Common.ClientStatusType.OffLine;
+								ClientStatusType statusType = ClientStatusType.OffLine;
 								// Here only the ConnectKey is checked, while the connection
 								// handler passes the whole system info.
-								if (global::Nova.Pluto.PlutoManager.UI.ClientAuthorize.DetectClientIsAuthorize(e.SystemInfo.ConnectKey, this._curAuthorizeInfo))
+								if (ClientAuthorize.DetectClientIsAuthorize(e.SystemInfo.ConnectKey, this._curAuthorizeInfo))
 								{
-									statusType = global::Nova.Pluto.PlutoManager.Common.ClientStatusType.UDPSearched;
+									statusType = ClientStatusType.UDPSearched;
 								}
 								else
 								{
-									statusType = global::Nova.Pluto.PlutoManager.Common.ClientStatusType.NotAuthorize;
+									statusType = ClientStatusType.NotAuthorize;
 								}
 								if (this._clientStatusDic == null)
 								{
-									this._clientStatusDic = new global::System.Collections.Generic.Dictionary<string, global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo>();
+									this._clientStatusDic = new Dictionary<string, ClientStatusInfo>();
 								}
 								string groupName = "";
 								bool hasGroup = false;
@@ -466,13 +449,13 @@ namespace PlutoManager
 								}
 								// A field-by-field copy is made from the event data instead of a
 								// Clone call, so the stored entry does not share the SDK object.
-								global::Nova.Pluto.SDK.PlutoSystemInfo copySystemInfo = new global::Nova.Pluto.SDK.PlutoSystemInfo(e.SystemInfo.IP, e.SystemInfo.Name, e.SystemInfo.MAC, e.SystemInfo.ScreenWidth, e.SystemInfo.ScreenHeight, e.SystemInfo.ConnectKey, e.SystemInfo.Reserved1, e.SystemInfo.Reserved2, e.SystemInfo.Reserved3);
+								PlutoSystemInfo copySystemInfo = new PlutoSystemInfo(e.SystemInfo.IP, e.SystemInfo.Name, e.SystemInfo.MAC, e.SystemInfo.ScreenWidth, e.SystemInfo.ScreenHeight, e.SystemInfo.ConnectKey, e.SystemInfo.Reserved1, e.SystemInfo.Reserved2, e.SystemInfo.Reserved3);
 								if (!this._clientStatusDic.ContainsKey(e.SystemInfo.MAC))
 								{
-									global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo clientStatusInfo = new global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo();
-									clientStatusInfo.ClientInfo = new global::Nova.Pluto.PlutoManager.Common.ClientCommonInfo();
+									ClientStatusInfo clientStatusInfo = new ClientStatusInfo();
+									clientStatusInfo.ClientInfo = new ClientCommonInfo();
 									clientStatusInfo.ClientInfo.SystemInfo = copySystemInfo;
-									clientStatusInfo.ClientInfo.GroupNameList = new global::System.Collections.Generic.List<string>();
+									clientStatusInfo.ClientInfo.GroupNameList = new List<string>();
 									if (hasGroup)
 									{
 										clientStatusInfo.ClientInfo.GroupNameList.Add(groupName);
@@ -483,14 +466,14 @@ namespace PlutoManager
 									}
 									clientStatusInfo.StatusType = statusType;
 									this._clientStatusDic.Add(e.SystemInfo.MAC, clientStatusInfo);
-									this.AddOneClientInfo(true, (global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo)clientStatusInfo.Clone(), displayInfo);
+									this.AddOneClientInfo(true, (ClientStatusInfo)clientStatusInfo.Clone(), displayInfo);
 								}
 								else
 								{
 									// A search result never downgrades a player that is already
 									// OnLine or NotAuthorize. The method returns before saving or
 									// updating the UI.
-									if (this._clientStatusDic[e.SystemInfo.MAC].StatusType == global::Nova.Pluto.PlutoManager.Common.ClientStatusType.OnLine || this._clientStatusDic[e.SystemInfo.MAC].StatusType == global::Nova.Pluto.PlutoManager.Common.ClientStatusType.NotAuthorize)
+									if (this._clientStatusDic[e.SystemInfo.MAC].StatusType == ClientStatusType.OnLine || this._clientStatusDic[e.SystemInfo.MAC].StatusType == ClientStatusType.NotAuthorize)
 									{
 										return;
 									}
@@ -500,7 +483,7 @@ namespace PlutoManager
 										this._clientStatusDic[e.SystemInfo.MAC].ClientInfo.GroupNameList.Add(groupName);
 									}
 									this._clientStatusDic[e.SystemInfo.MAC].ClientInfo.SystemInfo = copySystemInfo;
-									this.UpdateOneClientStatus(true, (global::Nova.Pluto.PlutoManager.Common.ClientStatusInfo)this._clientStatusDic[e.SystemInfo.MAC].Clone(), hasGroup, displayInfo);
+									this.UpdateOneClientStatus(true, (ClientStatusInfo)this._clientStatusDic[e.SystemInfo.MAC].Clone(), hasGroup, displayInfo);
 								}
 								StaticFunction.SaveSystemConfigFile(this._configFilePath, this._curConfigInfo, this._clientStatusDic);
 							}
@@ -510,12 +493,7 @@ namespace PlutoManager
 			}
 			else
 			{
-				object[] args = new object[]
-				{
-					sender,
-					e
-				};
-				((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.UDPSearchClientInfoChangedEventHandler(this.UDPSearchClientInfoChanged), args);
+				this.Invoke(new UDPSearchClientInfoChangedEventHandler(this.UDPSearchClientInfoChanged), new object[] { sender, e });
 			}
 		}
 		
@@ -524,39 +502,34 @@ namespace PlutoManager
 		/// while _isSendCmd is true, runs on the UI thread, records the failure cause in
 		/// _netResult, and then always sets ControlResetEvent.
 		/// </summary>
-		private void SetSystemIPConfingEvent(object sender, global::Nova.Pluto.SDK.OperateResultArgs e)
+		private void SetSystemIPConfingEvent(object sender, OperateResultArgs e)
 		{
 			if (this._isSendCmd)
 			{
-				if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+				if (!this.InvokeRequired)
 				{
 					if (!e.Result)
 					{
-						this._netResult = global::Nova.Pluto.PlutoManager.UI.NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
+						this._netResult = NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
 					}
-					global::PlutoManager.FormMain.ControlResetEvent.Set();
+					ControlResetEvent.Set();
 				}
 				else
 				{
-					object[] args = new object[]
-					{
-						sender,
-						e
-					};
-					((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.OperateResultEventHandler(this.SetSystemIPConfingEvent), args);
+					this.Invoke(new OperateResultEventHandler(this.SetSystemIPConfingEvent), new object[] { sender, e });
 				}
 			}
 		}
 		
-		private void GetSystemIPConfigEvent(object sender, global::Nova.Pluto.SDK.GetSystemIPConfigInfoArgs e)
+		private void GetSystemIPConfigEvent(object sender, GetSystemIPConfigInfoArgs e)
 		{
 			if (this._isSendCmd)
 			{
-				if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+				if (!this.InvokeRequired)
 				{
 					if (!e.Result)
 					{
-						this._netResult = global::Nova.Pluto.PlutoManager.UI.NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
+						this._netResult = NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
 					}
 					else
 					{
@@ -564,101 +537,81 @@ namespace PlutoManager
 						// point at the target player before the read command is sent.
 						this.SaveClientIPInfo(this._operateSystemInf, e.EnbaleDHCP, e.IpAddress, e.SubnetMask, e.DefaultGateway, e.DnsAddr);
 					}
-					global::PlutoManager.FormMain.ControlResetEvent.Set();
+					ControlResetEvent.Set();
 				}
 				else
 				{
-					object[] args = new object[]
-					{
-						sender,
-						e
-					};
-					((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.GetSystemIPConfigInfoEventHandler(this.GetSystemIPConfigEvent), args);
+					this.Invoke(new GetSystemIPConfigInfoEventHandler(this.GetSystemIPConfigEvent), new object[] { sender, e });
 				}
 			}
 		}
 		
-		private void RestartPlutoClientSystemEvent(object sender, global::Nova.Pluto.SDK.OperateResultArgs e)
+		private void RestartPlutoClientSystemEvent(object sender, OperateResultArgs e)
 		{
 			if (this._isSendCmd)
 			{
-				if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+				if (!this.InvokeRequired)
 				{
 					if (!e.Result)
 					{
-						this._netResult = global::Nova.Pluto.PlutoManager.UI.NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
+						this._netResult = NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
 					}
-					global::PlutoManager.FormMain.ControlResetEvent.Set();
+					ControlResetEvent.Set();
 				}
 				else
 				{
-					object[] args = new object[]
-					{
-						sender,
-						e
-					};
-					((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.OperateResultEventHandler(this.RestartPlutoClientSystemEvent), args);
+					this.Invoke(new OperateResultEventHandler(this.RestartPlutoClientSystemEvent), new object[] { sender, e });
 				}
 			}
 		}
 		
-		private void UDPRestartClientEvent(object sender, global::Nova.Pluto.SDK.UDPOperateResultArgs e)
+		private void UDPRestartClientEvent(object sender, UDPOperateResultArgs e)
 		{
 			if (this._isSendCmd)
 			{
-				if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+				if (!this.InvokeRequired)
 				{
 					if (!e.Result)
 					{
-						this._netResult = global::Nova.Pluto.PlutoManager.UI.NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
+						this._netResult = NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
 					}
-					global::PlutoManager.FormMain.ControlResetEvent.Set();
+					ControlResetEvent.Set();
 				}
 				else
 				{
-					object[] args = new object[]
-					{
-						sender,
-						e
-					};
-					((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.UDPOperateResultArgsEventHandler(this.UDPRestartClientEvent), args);
+					this.Invoke(new UDPOperateResultArgsEventHandler(this.UDPRestartClientEvent), new object[] { sender, e });
 				}
 			}
 		}
 		
-		private void UDPSetClientIPEvent(object sender, global::Nova.Pluto.SDK.UDPOperateResultArgs e)
+		private void UDPSetClientIPEvent(object sender, UDPOperateResultArgs e)
 		{
 			if (this._isSendCmd)
 			{
-				if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+				if (!this.InvokeRequired)
 				{
 					if (!e.Result)
 					{
-						this._netResult = global::Nova.Pluto.PlutoManager.UI.NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
+						this._netResult = NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
 					}
-					global::PlutoManager.FormMain.ControlResetEvent.Set();
+					ControlResetEvent.Set();
 				}
 				else
 				{
-					object[] args = new object[]
-					{
-						sender,
-						e
-					};
-					((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.UDPOperateResultArgsEventHandler(this.UDPSetClientIPEvent), args);
+					this.Invoke(new UDPOperateResultArgsEventHandler(this.UDPSetClientIPEvent), new object[] { sender, e });
 				}
 			}
 		}
 		
-		private void UDPReadClientIPEvent(object sender, global::Nova.Pluto.SDK.UDPReadClientIPEventArgs e)
+		private void UDPReadClientIPEvent(object sender, UDPReadClientIPEventArgs e)
 		{
 			if (this._isSendCmd)
 			{
-				if (!((global::System.Windows.Forms.Control)this).InvokeRequired)
+				if (!this.InvokeRequired)
 				{
 					if (!e.Result)
 					{
-						this._netResult = global::Nova.Pluto.PlutoManager.UI.NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
+						this._netResult = NetWorkResultConvert.GetNetWorkResult(e.FailureCause);
 					}
 					else
 					{
@@ -669,16 +622,11 @@ namespace PlutoManager
 							this.SaveClientIPInfo(this._operateSystemInf, e.IPParam.EnableDHCP, e.IPParam.IP, e.IPParam.SubnetMask, e.IPParam.Gateway, e.IPParam.DNS);
 						}
 					}
-					global::PlutoManager.FormMain.ControlResetEvent.Set();
+					ControlResetEvent.Set();
 				}
 				else
 				{
-					object[] args = new object[]
-					{
-						sender,
-						e
-					};
-					((global::System.Windows.Forms.Control)this).Invoke(new global::Nova.Pluto.SDK.UDPReadClientIPEventHandler(this.UDPReadClientIPEvent), args);
+					this.Invoke(new UDPReadClientIPEventHandler(this.UDPReadClientIPEvent), new object[] { sender, e });
 				}
 			}
 		}
@@ -687,43 +635,24 @@ namespace PlutoManager
 		/// Appends one line per connection change to a file that is dated per player. The listener
 		/// is opened and closed on each call, so the file is not held open between events.
 		/// </summary>
-		private void SaveClientConnectInfoChanged(global::Nova.Pluto.SDK.PlutoSystemInfo systemInfo, bool isConnect, object tag)
+		private void SaveClientConnectInfoChanged(PlutoSystemInfo systemInfo, bool isConnect, object tag)
 		{
 			string clientInfoFileName = this.GetClientInfoFileName(systemInfo);
-			global::System.Diagnostics.TextWriterTraceListener textWriterTraceListener = new global::System.Diagnostics.TextWriterTraceListener(clientInfoFileName, "ClientConncectLog");
-			string logText = string.Concat(new object[]
-			{
-				systemInfo.Name,
-				" -- ",
-				global::System.DateTime.Now.ToLongTimeString(),
-				" -- "
-			});
+			TextWriterTraceListener textWriterTraceListener = new TextWriterTraceListener(clientInfoFileName, "ClientConncectLog");
+			string logText = systemInfo.Name + " -- " + DateTime.Now.ToLongTimeString() + " -- ";
 			// The line reads name, time, MAC, IP, status, and tag. The Chinese label means status,
 			// followed by the words for connect or disconnect. The marker runs of @ or X make the
 			// two kinds easy to tell apart in the file.
-			string prefix = logText;
-			logText = prefix + "MAC:" + systemInfo.MAC;
+			logText = logText + "MAC:" + systemInfo.MAC;
 			logText = logText + ", IP:" + systemInfo.IP;
 			logText += ", 状态:";
 			if (isConnect)
 			{
-				logText = string.Concat(new object[]
-				{
-					logText,
-					" 连接, Tag:",
-					tag,
-					", @@@@@@@@@@@@@@@@@"
-				});
+				logText = logText + " 连接, Tag:" + tag + ", @@@@@@@@@@@@@@@@@";
 			}
 			else
 			{
-				logText = string.Concat(new object[]
-				{
-					logText,
-					" 断开, Tag:",
-					tag,
-					", XXXXXXXXXXXXXXXX "
-				});
+				logText = logText + " 断开, Tag:" + tag + ", XXXXXXXXXXXXXXXX ";
 			}
 			textWriterTraceListener.WriteLine(logText);
 			textWriterTraceListener.Flush();
@@ -735,7 +664,7 @@ namespace PlutoManager
 		/// folders when missing. The date parts are not zero-padded, so month 3 and day 7 give
 		/// "-3-7.cci". A new file starts each calendar day.
 		/// </summary>
-		private string GetClientInfoFileName(global::Nova.Pluto.SDK.PlutoSystemInfo systemInfo)
+		private string GetClientInfoFileName(PlutoSystemInfo systemInfo)
 		{
 			string folderPath = "";
 			if (this._connectInfoSaveFolder.EndsWith("\\"))
@@ -750,15 +679,7 @@ namespace PlutoManager
 			// subfolder.
 			if (systemInfo != null)
 			{
-				string clientFolderName = string.Concat(new string[]
-				{
-					systemInfo.Name,
-					" (",
-					systemInfo.IP,
-					"-",
-					systemInfo.MAC,
-					")"
-				});
+				string clientFolderName = systemInfo.Name + " (" + systemInfo.IP + "-" + systemInfo.MAC + ")";
 				// Player names and MACs can contain characters that are not valid in file names,
 				// so they are replaced first.
 				folderPath = folderPath + "\\" + this.ToFolderNamePart(clientFolderName);
@@ -767,15 +688,7 @@ namespace PlutoManager
 			{
 				Directory.CreateDirectory(folderPath);
 			}
-			string fileName = string.Concat(new string[]
-			{
-				DateTime.Now.Year.ToString(),
-				"-",
-				DateTime.Now.Month.ToString(),
-				"-",
-				DateTime.Now.Day.ToString(),
-				".cci"
-			});
+			string fileName = DateTime.Now.Year + "-" + DateTime.Now.Month + "-" + DateTime.Now.Day + ".cci";
 			return folderPath + "\\" + fileName;
 		}
 		
@@ -790,7 +703,7 @@ namespace PlutoManager
 			char[] chars = name.ToCharArray();
 			for (int i = 0; i < chars.Length; i++)
 			{
-				if (global::System.Array.IndexOf(invalidChars, chars[i]) >= 0)
+				if (Array.IndexOf(invalidChars, chars[i]) >= 0)
 				{
 					chars[i] = '_';
 				}
@@ -805,94 +718,94 @@ namespace PlutoManager
 		/// </summary>
 		private void InitEffectInfo()
 		{
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Clear();
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.NoEffect);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlowLeft);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlowDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlowRight);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.Rising);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CoverLeft);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CoverLeftUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CoverDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CoverRight);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CoverRightUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.Horizontal);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.Vertical);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.WindowUpToDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.WindowLeftToRight);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BandOut);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BandIn);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.ZoomOut);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.ZoomOutLeftUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.ZoomOutLeftDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.ZoomOutRightUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.ZoomOutRightDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.DropDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RowDownRightLeft);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RowUpLeftRight);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.Mosaic);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlindsUpDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlindsLeftRight);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlindsLeftUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlindsLeftDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlindsRightUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BlindsRightDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.TwinkleDisable);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.TwinkleAble);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RowDownNDD);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RowUpNDD);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.ClockWipWork);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.DifferentCornerDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.DifferentCornerUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RowUpNEU);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CornerDiffItemMarquee);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.ScrollingEmersion);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.HorizontalComb);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.VerticalComb);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.OilPaintingUpDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.OilPaintingLeftRight);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.OilPaintingLeftUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.OilPaintingLeftDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.OilPaintingRightUp);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.OilPaintingRightDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CenterOutDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CornerExtendHorizontalClose);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.HandWritingFontSync);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.HandWritingFontASync);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BigSmallSync);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.BigSmallAsyn);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.SoundSpectrumLeft);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.SoundSpectrumRight);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.SoundSpectrumLeftDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.SoundSpectrumRightDown);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.DiagonalBlockExpand);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.DiagonalBlockCollapse);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RotateExpand);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RotateCollpase);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RotateSquareExpand);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RotateSquareCollapse);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.RandomLines);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CornerSandGlassOpen);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CornerSandGlassClose);
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Add(global::Nova.Picture.EffectName.CircularShutters);
+			UseEffectCollection.UsedEffect.Clear();
+			UseEffectCollection.UsedEffect.Add(EffectName.NoEffect);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlowLeft);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlowDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlowRight);
+			UseEffectCollection.UsedEffect.Add(EffectName.Rising);
+			UseEffectCollection.UsedEffect.Add(EffectName.CoverLeft);
+			UseEffectCollection.UsedEffect.Add(EffectName.CoverLeftUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.CoverDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.CoverRight);
+			UseEffectCollection.UsedEffect.Add(EffectName.CoverRightUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.Horizontal);
+			UseEffectCollection.UsedEffect.Add(EffectName.Vertical);
+			UseEffectCollection.UsedEffect.Add(EffectName.WindowUpToDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.WindowLeftToRight);
+			UseEffectCollection.UsedEffect.Add(EffectName.BandOut);
+			UseEffectCollection.UsedEffect.Add(EffectName.BandIn);
+			UseEffectCollection.UsedEffect.Add(EffectName.ZoomOut);
+			UseEffectCollection.UsedEffect.Add(EffectName.ZoomOutLeftUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.ZoomOutLeftDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.ZoomOutRightUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.ZoomOutRightDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.DropDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.RowDownRightLeft);
+			UseEffectCollection.UsedEffect.Add(EffectName.RowUpLeftRight);
+			UseEffectCollection.UsedEffect.Add(EffectName.Mosaic);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlindsUpDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlindsLeftRight);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlindsLeftUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlindsLeftDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlindsRightUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.BlindsRightDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.TwinkleDisable);
+			UseEffectCollection.UsedEffect.Add(EffectName.TwinkleAble);
+			UseEffectCollection.UsedEffect.Add(EffectName.RowDownNDD);
+			UseEffectCollection.UsedEffect.Add(EffectName.RowUpNDD);
+			UseEffectCollection.UsedEffect.Add(EffectName.ClockWipWork);
+			UseEffectCollection.UsedEffect.Add(EffectName.DifferentCornerDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.DifferentCornerUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.RowUpNEU);
+			UseEffectCollection.UsedEffect.Add(EffectName.CornerDiffItemMarquee);
+			UseEffectCollection.UsedEffect.Add(EffectName.ScrollingEmersion);
+			UseEffectCollection.UsedEffect.Add(EffectName.HorizontalComb);
+			UseEffectCollection.UsedEffect.Add(EffectName.VerticalComb);
+			UseEffectCollection.UsedEffect.Add(EffectName.OilPaintingUpDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.OilPaintingLeftRight);
+			UseEffectCollection.UsedEffect.Add(EffectName.OilPaintingLeftUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.OilPaintingLeftDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.OilPaintingRightUp);
+			UseEffectCollection.UsedEffect.Add(EffectName.OilPaintingRightDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.CenterOutDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.CornerExtendHorizontalClose);
+			UseEffectCollection.UsedEffect.Add(EffectName.HandWritingFontSync);
+			UseEffectCollection.UsedEffect.Add(EffectName.HandWritingFontASync);
+			UseEffectCollection.UsedEffect.Add(EffectName.BigSmallSync);
+			UseEffectCollection.UsedEffect.Add(EffectName.BigSmallAsyn);
+			UseEffectCollection.UsedEffect.Add(EffectName.SoundSpectrumLeft);
+			UseEffectCollection.UsedEffect.Add(EffectName.SoundSpectrumRight);
+			UseEffectCollection.UsedEffect.Add(EffectName.SoundSpectrumLeftDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.SoundSpectrumRightDown);
+			UseEffectCollection.UsedEffect.Add(EffectName.DiagonalBlockExpand);
+			UseEffectCollection.UsedEffect.Add(EffectName.DiagonalBlockCollapse);
+			UseEffectCollection.UsedEffect.Add(EffectName.RotateExpand);
+			UseEffectCollection.UsedEffect.Add(EffectName.RotateCollpase);
+			UseEffectCollection.UsedEffect.Add(EffectName.RotateSquareExpand);
+			UseEffectCollection.UsedEffect.Add(EffectName.RotateSquareCollapse);
+			UseEffectCollection.UsedEffect.Add(EffectName.RandomLines);
+			UseEffectCollection.UsedEffect.Add(EffectName.CornerSandGlassOpen);
+			UseEffectCollection.UsedEffect.Add(EffectName.CornerSandGlassClose);
+			UseEffectCollection.UsedEffect.Add(EffectName.CircularShutters);
 			// The name list and random list are cleared before refilling, so calling this more
 			// than once does not duplicate entries.
-			global::Nova.Studio.UI.UseEffectCollection.UsedEffectName.Clear();
-			global::Nova.Players.MediaItemPlayer.RandomEffectSelectList.Clear();
-			System.Collections.Hashtable hashtable = null;
-			global::Nova.Resource.Language.MultiLanguageUtils.ReadLanguageResource(global::Nova.Pluto.PlutoManager.Common.LanguageFile.MediaInfoPropertyLangFile, "PictureEffect", ref hashtable);
-			string str = "";
-			for (int i = 0; i < global::Nova.Studio.UI.UseEffectCollection.UsedEffect.Count; i++)
+			UseEffectCollection.UsedEffectName.Clear();
+			MediaItemPlayer.RandomEffectSelectList.Clear();
+			Hashtable hashtable = null;
+			MultiLanguageUtils.ReadLanguageResource(LanguageFile.MediaInfoPropertyLangFile, "PictureEffect", ref hashtable);
+			string effectName = "";
+			for (int i = 0; i < UseEffectCollection.UsedEffect.Count; i++)
 			{
 				// The enum text is used both as the lookup key and as the fallback argument.
-				str = global::Nova.Pluto.PlutoManager.UI.UpdateLanguageInfo.GetLangControlText(hashtable, ((object)global::Nova.Studio.UI.UseEffectCollection.UsedEffect[i]).ToString(), ((object)global::Nova.Studio.UI.UseEffectCollection.UsedEffect[i]).ToString());
-				global::Nova.Studio.UI.UseEffectCollection.UsedEffectName.Add(str);
-				global::Nova.Players.MediaItemPlayer.RandomEffectSelectList.Add(global::Nova.Studio.UI.UseEffectCollection.UsedEffect[i]);
+				effectName = UpdateLanguageInfo.GetLangControlText(hashtable, UseEffectCollection.UsedEffect[i].ToString(), UseEffectCollection.UsedEffect[i].ToString());
+				UseEffectCollection.UsedEffectName.Add(effectName);
+				MediaItemPlayer.RandomEffectSelectList.Add(UseEffectCollection.UsedEffect[i]);
 			}
 			// These assign the same list objects, not copies, so the Studio.Common collection sees
 			// every later change to the Studio.UI lists.
-			global::Nova.Studio.Common.UseEffectCollection.UsedEffect = global::Nova.Studio.UI.UseEffectCollection.UsedEffect;
-			global::Nova.Studio.Common.UseEffectCollection.UsedEffectName = global::Nova.Studio.UI.UseEffectCollection.UsedEffectName;
+			Nova.Studio.Common.UseEffectCollection.UsedEffect = UseEffectCollection.UsedEffect;
+			Nova.Studio.Common.UseEffectCollection.UsedEffectName = UseEffectCollection.UsedEffectName;
 		}
 		
 		/// <summary>
@@ -901,13 +814,13 @@ namespace PlutoManager
 		/// </summary>
 		private void InitMerryGoRound()
 		{
-			global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLever[] array = new global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLever[5];
-			array[0] = new global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLever(1, 100);
-			array[1] = new global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLever(1, 40);
-			array[2] = new global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLever(1, 32);
-			array[3] = new global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLever(2, 32);
-			array[4] = new global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLever(2, 16);
-			global::Nova.Players.MediaItemPlayer.MerryGoRoundSpeedLevelArray = array;
+			MediaItemPlayer.MerryGoRoundSpeedLever[] speedLevels = new MediaItemPlayer.MerryGoRoundSpeedLever[5];
+			speedLevels[0] = new MediaItemPlayer.MerryGoRoundSpeedLever(1, 100);
+			speedLevels[1] = new MediaItemPlayer.MerryGoRoundSpeedLever(1, 40);
+			speedLevels[2] = new MediaItemPlayer.MerryGoRoundSpeedLever(1, 32);
+			speedLevels[3] = new MediaItemPlayer.MerryGoRoundSpeedLever(2, 32);
+			speedLevels[4] = new MediaItemPlayer.MerryGoRoundSpeedLever(2, 16);
+			MediaItemPlayer.MerryGoRoundSpeedLevelArray = speedLevels;
 		}
 	}
 }
