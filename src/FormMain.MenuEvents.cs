@@ -299,8 +299,8 @@ namespace PlutoManager
                 MultiLanguageUtils.ReadLanguageResource(LanFileName, "PlutoManager_Info", ref LangHashTable);
                 CustomMessageBox.LangFileName = LanFileName;
 
-                string gg = UpdateLanguageInfo.GetLangControlText(LangHashTable, "PlutoManagerIsStarted", "PlutoManager已经启动!");
-                CustomMessageBox.ShowTopMostCustomMessageBox(this, gg, "", MessageBoxButtons.OK, MessageBoxIconType.Information);
+                string strMsg = UpdateLanguageInfo.GetLangControlText(LangHashTable, "PlutoManagerIsStarted", "PlutoManager已经启动!");
+                CustomMessageBox.ShowTopMostCustomMessageBox(this, strMsg, "", MessageBoxButtons.OK, MessageBoxIconType.Information);
                 this.Close();
                 return;
             }
