@@ -12,10 +12,10 @@ using Xunit;
 namespace PlutoManager.Tests
 {
     /// <summary>
-    /// Issue 8: the module windows (client control, time sync, play management, online upgrade,
-    /// fonts, languages) opened from the main window's menu, each listing the players, saving its
-    /// change through FormMain's handler and handing its refresh to the connect run. Issue 15: each
-    /// but the time sync sends its command to the selected online, authorized players.
+    /// The module windows (client control, time sync, play management, online upgrade, fonts,
+    /// languages) opened from the main window's menu, each listing the players, saving its change
+    /// through FormMain's handler and handing its refresh to the connect run; each but the time
+    /// sync sends its command to the selected online, authorized players.
     /// </summary>
     public class ModuleTests : IDisposable
     {

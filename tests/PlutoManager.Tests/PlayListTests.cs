@@ -12,7 +12,7 @@ using Xunit;
 namespace PlutoManager.Tests
 {
     /// <summary>
-    /// Issue 9: the playlist editors (program and sign mode), sending and exporting their
+    /// The playlist editors (program and sign mode), sending and exporting their
     /// playlists, the publish window and the conversion of old playlist files, all through the
     /// main window's own handlers.
     /// </summary>

@@ -10,8 +10,8 @@ using Xunit;
 namespace PlutoManager.Tests
 {
     /// <summary>
-    /// Issue 4: players connecting and disconnecting, refresh, rename, IP settings, restart and the
-    /// periodic time correction, through FormMain's own handlers and the player stand-in.
+    /// Players connecting and disconnecting, refresh, rename, IP settings, restart and the periodic
+    /// time correction, through FormMain's own handlers and the player stand-in.
     /// </summary>
     public class PlayerTests : IDisposable
     {

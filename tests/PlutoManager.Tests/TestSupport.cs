@@ -12,7 +12,7 @@ namespace PlutoManager.Tests
 {
     /// <summary>
     /// Starts the main window as the program does and reaches its private handlers, so that tests
-    /// run the first commit's own code.
+    /// run the program's own code.
     /// </summary>
     public static class TestSupport
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace PlutoManager.Tests
 {
     /// <summary>
-    /// Issue 6: the main window's simple view, detail view and server-error panel, driven through
+    /// The main window's simple view, detail view and server-error panel, driven through
     /// their controls into FormMain's own handlers.
     /// </summary>
     public class ViewTests
