@@ -103,8 +103,8 @@ namespace PlutoManager
         private System.Windows.Forms.ToolStripMenuItem ToolStripMenuItem_PlayManagement;
         private System.Windows.Forms.ToolStripMenuItem ToolStripMenuItem_About;
         /// <summary>
-        /// Shown in place of the normal client views when server information cannot be loaded,
-        /// judging by its type name. It lives in the same layout as the list and info controls.
+        /// Shown in place of the normal client views when server information cannot be loaded.
+        /// It lives in the same layout as the list and info controls.
         /// </summary>
         private UC_ServerInfoError ServerInfoError_UC;
         #endregion
