@@ -291,7 +291,7 @@ namespace PlutoManager
             //存放需要解析的IP地址的链表
             List<string> ipListIP = new List<string>();
 
-            string screenPartterLeft = "";
+            string ipSegmentPrefix = "";
             string absoluteIp = "";
 
             //通过IP地址补足的方式搜索终端(将终端所属网段所有IP地址加入连接链表)
@@ -312,10 +312,10 @@ namespace PlutoManager
                     }
 
                     //每个服务器IP重新获取自己的网段前缀
-                    screenPartterLeft = "";
+                    ipSegmentPrefix = "";
                     for (int i = 0; i < ipChars.Length - 1; i++)
                     {
-                        screenPartterLeft += ipChars[i] + ".";
+                        ipSegmentPrefix += ipChars[i] + ".";
                     }
 
                     // Whole-segment search sends only the broadcast address. The 255 entries added
@@ -327,7 +327,7 @@ namespace PlutoManager
                     // already exists gets the new group instead of throwing.
                     for (int i = 0; i < 255; i++)
                     {
-                        absoluteIp = screenPartterLeft + i;
+                        absoluteIp = ipSegmentPrefix + i;
                         if (!_allAddClientInfoDic.ContainsKey(absoluteIp))
                         {
                             _allAddClientInfoDic.Add(absoluteIp, searchClientsInfo.AddClientGroupKey);
@@ -375,12 +375,12 @@ namespace PlutoManager
 
                 for (int i = 0; i < beginClientIps.Length - 1; i++)
                 {
-                    screenPartterLeft += beginClientIps[i] + ".";
+                    ipSegmentPrefix += beginClientIps[i] + ".";
                 }
 
                 for (int i = 0; i <= ipSectionLength; i++)
                 {
-                    var strAbsIp = screenPartterLeft + (beginClientIps[beginClientIps.Length - 1] + i);
+                    var strAbsIp = ipSegmentPrefix + (beginClientIps[beginClientIps.Length - 1] + i);
                     if (!_allAddClientInfoDic.ContainsKey(strAbsIp))
                     {
                         _allAddClientInfoDic.Add(strAbsIp, searchClientsInfo.AddClientGroupKey);
